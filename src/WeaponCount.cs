@@ -1,0 +1,62 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows the live cracker count and swaps its sprite on each tap.
+/// </summary>
+public class WeaponCount : MonoBehaviour
+{
+		private tk2dTextMesh countText;
+    private tk2dUIItem button;
+    private tk2dSprite sprite;
+    private bool state;
+    private int count;
+
+   
+		void Awake ()
+		{
+        sprite = GetComponentInChildren <tk2dSprite>();
+        button = GetComponentInChildren <tk2dUIItem>();
+        countText = GetComponentInChildren <tk2dTextMesh>();
+				
+		}
+		
+    void OnEnable()
+    {
+      button.OnDown += ChangeColor;
+       
+    }
+
+    void OnDisable()
+    {
+     button.OnDown -= ChangeColor;
+    }
+
+     /// <summary>
+     /// Each tap flips state; the first tap shows "crackerJoystick", the next
+     /// "crackerJoystickSelected".
+     /// </summary>
+     void ChangeColor()
+    {
+      state = !state;
+      if(state)
+      {
+        sprite.SetSprite("crackerJoystick");
+      }
+      else
+      {
+        sprite.SetSprite("crackerJoystickSelected");
+      }
+    }
+
+
+  void Update()
+	{
+  // Rewrites the label only when crackers changes; while it stays 0 the authored text remains.
+  if(Registry.Instance.crackers != count)
+  {
+  count = Registry.Instance.crackers;
+  countText.text = Registry.Instance.crackers.ToString();
+  }
+		
+	}
+ }
