@@ -10,6 +10,8 @@ public class InGamePauseMenu : MonoBehaviour {
 
 	public tk2dUIItem btOptions;
 	public tk2dUIItem btQuit;
+	public tk2dUIItem btResume;
+	public tk2dUIItem btRetry;
 
 	public tk2dTextMesh timeText;
 	public tk2dTextMesh eggText;
@@ -85,6 +87,8 @@ public class InGamePauseMenu : MonoBehaviour {
 
 		btOptions.OnDown += ShowOptions;
 		btQuit.OnDown += ShowQuit;
+		btResume.OnDown += ResumeGame;
+		btRetry.OnDown += RetryLevel;
 	}
 
 	public void Setup(){
@@ -95,6 +99,8 @@ public class InGamePauseMenu : MonoBehaviour {
 	void OnDisable () {
 		btOptions.OnDown -= ShowOptions;
 		btQuit.OnDown -= ShowQuit;
+		btResume.OnDown -= ResumeGame;
+		btRetry.OnDown -= RetryLevel;
 	}
 
 	void SetValues(){
@@ -123,11 +129,17 @@ public class InGamePauseMenu : MonoBehaviour {
 
 	}
 
+	void ResumeGame() {
+		PauseMenu.Instance.ResumeGame();
+	}
+
 	void RetryLevel() {
 		
 		PauseMenu.Instance.FadeIn(.6f);
 		
-		// Reloads 0.7 s later, after the 0.6 s fade has covered the screen.
+		// Time restarts so the Invoke can run; it reloads 0.7 s later, after the 0.6 s fade has
+		// covered the screen.
+		Time.timeScale = 1;
 		Invoke("LoadLevel", .7f);
 	}
 

@@ -306,6 +306,7 @@ public class MainMenu : MonoBehaviour
 			btBoss.Unlock();
 		}
 		Messenger.Broadcast("GameStart");
+		Messenger.Broadcast("Init");
 		
 		if(showCredits)
 		{
