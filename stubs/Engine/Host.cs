@@ -63,7 +63,7 @@ namespace UnityEngine
 			Physics2D.Reset();
 			Input.Clear();
 			DG.Tweening.DOTween.Clear();
-			UnifyPackage.Messenger.Clear();
+			UnifyPackage.Messenger.Cleanup();
 			PreviewLabs.PlayerPrefs.Reset();
 			Resources.prefabs.Clear();
 			scenes.Clear();

@@ -104,12 +104,7 @@ namespace DG.Tweening
 			try
 			{
 				foreach (var t in snapshot)
-				{
-					if (t.done) continue;
-					// A failing getter, setter or callback ends (and logs) only its own tween.
-					try { t.Step(t.unscaled ? unscaledDeltaTime : deltaTime); }
-					catch (Exception e) { t.done = true; Debug.Log("DOTween: tween killed after an error: " + e); }
-				}
+					if (!t.done) t.Step(t.unscaled ? unscaledDeltaTime : deltaTime);
 			}
 			finally
 			{

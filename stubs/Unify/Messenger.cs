@@ -35,8 +35,6 @@ namespace UnifyPackage
 		// Drops every listener; called by the scripts on each level load.
 		public static void Cleanup() => table.Clear();
 
-		internal static void Clear() => table.Clear();
-
 		static void Add(string eventType, Delegate handler)
 		{
 			if (handler == null) return;
