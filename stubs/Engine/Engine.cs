@@ -373,13 +373,13 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void LoadLevelNow(object level)
+		internal static void LoadLevelNow(object level, bool sendLoaded = true)
 		{
 			foreach (GameObject root in Roots().Where(r => !keptOnLoad.Contains(r)).ToList()) DestroyNow(root);
 			pendingDestroy.Clear();
 			levelLoadTime = Time.time;
 			bool known = sceneLoader != null && sceneLoader(level);
-			foreach (MonoBehaviour b in ActiveBehaviours()) Call(b, "OnLevelWasLoaded", Application.loadedLevel);
+			if (sendLoaded) foreach (MonoBehaviour b in ActiveBehaviours()) Call(b, "OnLevelWasLoaded", Application.loadedLevel);
 		}
 
 		internal static void Reset()

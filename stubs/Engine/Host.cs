@@ -32,6 +32,9 @@ namespace UnityEngine
 
 		public static void LoadLevel(int index) => Engine.LoadLevelNow(index);
 
+		// The player's start: the engine opens the first scene itself, with no OnLevelWasLoaded.
+		public static void LoadFirstLevel(int index = 0) => Engine.LoadLevelNow(index, false);
+
 		static bool BuildScene(object level)
 		{
 			var entry = level is int i ? scenes.Where(s => s.Key == i) : scenes.Where(s => s.Value.name == (string)level);

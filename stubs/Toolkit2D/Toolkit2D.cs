@@ -76,7 +76,9 @@ public class tk2dUIItem : MonoBehaviour
 		}
 	}
 
-	public bool Accepts => isActiveAndEnabled && (tk2dUIManager.Instance == null || tk2dUIManager.Instance.InputEnabled);
+	// A press hits the item's collider, so a switched-off collider takes none.
+	public bool Accepts => isActiveAndEnabled && GetComponent<ColliderShape>() is not { enabled: false } &&
+		(tk2dUIManager.Instance == null || tk2dUIManager.Instance.InputEnabled);
 
 	void SetTouch(Vector2 position, TouchPhase phase)
 	{
