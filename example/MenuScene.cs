@@ -30,19 +30,18 @@ public static class MenuScene
 		var ui = Root("tk2dUIManager");
 		ui.AddComponent<tk2dUIManager>();
 
-		// Pages: main, levels, options in swipe order; reset below main, the exit dialog above it.
+		// Pages: main, levels, options in swipe order; reset below main, the exit dialog above it;
+		// the credits ride left of main.
 		var menu = Root("Menu");
-		var main = Obj("main", menu.transform, 50, 30);
-		var levels = Obj("levels", menu.transform, 100, 30);
-		var options = Obj("options", menu.transform, 150, 30);
-		var reset = Obj("resetPage", menu.transform, 50, -20);
-		var dialog = Obj("exitDialog", menu.transform, 50, 80);
-		var credits = Obj("credits", menu.transform, 250, 30);
-		Text("creditsText", credits.transform, 0, 0, "THANK YOU FOR PLAYING");
+		var main = Obj("main", menu.transform, 150, 30);
+		var levels = Obj("levels", menu.transform, 200, 30);
+		var options = Obj("optionsPage", menu.transform, 250, 30);
+		var reset = Obj("resetPage", menu.transform, 150, -20);
+		var dialog = Obj("exitDialog", menu.transform, 150, 80);
 
 		var camObj = Root("tk2dCamera");
 		camObj.tag = "MainCamera";
-		camObj.transform.position = new Vector3(50, 30, -10);
+		camObj.transform.position = new Vector3(150, 30, -10);
 		camObj.AddComponent<Camera>();
 		camObj.AddComponent<tk2dCamera>();
 		var cam = camObj.AddComponent<MainMenuCamera>();
@@ -55,10 +54,13 @@ public static class MenuScene
 		mm.main = main.transform;
 		mm.levelWindow = levels;
 		mm.exitDialogWindow = dialog;
-		mm.credits = credits.transform;
 		mm.pages = new[] { main, levels, options };
 
-		// Overlays on the camera: logo, its background, the fader, the loading text, the language screen.
+		// Overlays on the camera: logo, its background, the fader, the loading text, the language
+		// screen, the credits.
+		var credits = Obj("credits", camObj.transform, 0, 0);
+		Text("creditsText", credits.transform, 0, 0, "THANK YOU FOR PLAYING");
+		mm.credits = credits.transform;
 		mm.logoBg = Obj("logoBg", camObj.transform, 0, 0, false).AddComponent<tk2dSlicedSprite>();
 		mm.logoBg.color = Color.black;
 		mm.logo = Obj("logo", camObj.transform, 0, 0, false).AddComponent<tk2dSprite>();
@@ -150,9 +152,9 @@ public static class MenuScene
 		// Credits: the logo, the dog, the bike's spawn and the bike.
 		mm.creditsLogo = Obj("creditsLogo", menu.transform, 0, 0, false);
 		mm.creditsLogo.AddComponent<tk2dSprite>();
-		mm.dog = Obj("dog", menu.transform, 240, 20);
-		mm.bikeSpawn = Obj("bikeSpawn", menu.transform, 250, 20).transform;
-		var bike = Obj("rideBike", menu.transform, 250, 20);
+		mm.dog = Obj("dog", menu.transform, 50, 20);
+		mm.bikeSpawn = Obj("bikeSpawn", menu.transform, 60, 20).transform;
+		var bike = Obj("rideBike", menu.transform, 60, 20);
 		bike.tag = "Player";
 		bike.AddComponent<Rigidbody2D>();
 		bike.AddComponent<BoxCollider2D>();
@@ -176,8 +178,9 @@ public static class MenuScene
 	public static List<string> Buttons() => OnScreen<tk2dUIItem>().Where(i => i.Accepts).Select(i => i.name).ToList();
 
 	// The UI item of the active object of that name, preferring one on screen.
-	public static tk2dUIItem Item(string name) => OnScreen<tk2dUIItem>().FirstOrDefault(i => i.name == name)
-		?? GameObject.Find(name)?.GetComponent<tk2dUIItem>();
+	public static tk2dUIItem Item(string name) => OnScreen<tk2dUIItem>().Concat(Active<tk2dUIItem>()).FirstOrDefault(i => i.name == name);
+
+	static IEnumerable<T> Active<T>() => roots.Where(r => r != null).SelectMany(r => r.GetComponentsInChildren<T>());
 
 	static IEnumerable<T> OnScreen<T>() where T : Component
 	{
@@ -185,7 +188,7 @@ public static class MenuScene
 		if (cam == null) return Enumerable.Empty<T>();
 		// An opaque background on the camera (the logo's, the fader) covers the pages behind it.
 		bool covered = cam.GetComponentsInChildren<tk2dSlicedSprite>().Any(s => s.color.a > 0.99f);
-		return roots.Where(r => r != null && (!covered || r == cam.gameObject)).SelectMany(r => r.GetComponentsInChildren<T>())
+		return Active<T>().Where(c => !covered || c.GetComponentInParent<Camera>() == cam)
 			.Where(c => { Vector3 v = cam.WorldToViewportPoint(c.transform.position); return v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1; });
 	}
 

@@ -126,6 +126,7 @@ public class MainMenu : MonoBehaviour
 		else
 		{
 			cam.target = main;
+			mainWindow = true;
 			kadeBike.gameObject.SetActive(false);
 		}
 		

@@ -74,10 +74,11 @@ public class ResetPage : MonoBehaviour
 			
 			Sounds.Instance.PlayAudio(Sounds.Instance.cry);
 			
-			// Clearing every pref also deletes the language, so it is written back before
-			// flushing.
+			// Clearing every pref also deletes the language and its set flag, so both are written
+			// back before flushing.
 			PreviewLabs.PlayerPrefs.DeleteAll();
 			PreviewLabs.PlayerPrefs.SetString("Language", Registry.language);
+			PreviewLabs.PlayerPrefs.SetBool("setLanguage", true);
 			PreviewLabs.PlayerPrefs.Flush();
 			
 			if(Registry.language == "Swahili")
