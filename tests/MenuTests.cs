@@ -126,11 +126,16 @@ public class MenuTests : EngineTest
 		Assert.Equal(0.5f, Find("farmRushLabel").GetComponent<tk2dTextMesh>().color.a);
 		Assert.True(Find("farmRushNotice") && Find("finalFarmNotice"));
 		Assert.Equal("COLLECTER 10 OEUFS\nPOUR DÉVERROUILLER", Text("finalFarmNotice"));
+		object missing = null;
+		Host.missingLevel = l => missing = l;
 		Tap("farmRush");
 		Tap("finalFarm");
 		Host.Run(1);
 		Assert.Null(Find("screenFader"));
-		Assert.Equal(0, Application.loadedLevel);
+		Assert.Null(missing);
+		Tap("tutorial");
+		Host.Run(0.4f);
+		Assert.Equal(1, missing);
 
 		Prefs.SetBool("Level2Unlocked", true);
 		Prefs.SetInt("Eggs", 10);
@@ -141,7 +146,7 @@ public class MenuTests : EngineTest
 		Assert.Null(Find("finalFarmNotice"));
 		Assert.Equal(1, Find("finalFarmLabel").GetComponent<tk2dTextMesh>().color.a);
 
-		object missing = null;
+		missing = null;
 		Host.missingLevel = l => missing = l;
 		Tap("farmRush");
 		Assert.True(Find("screenFader"));
