@@ -83,12 +83,16 @@ public class BeastEyes : MonoBehaviour
 
         switch (eyeState)
         {
-            // Stationary restarts MoveEyes every frame while active, so several wander loops can
-            // run at once; StopAllCoroutines ends them all once inactive.
+            // Stationary starts one MoveEyes wander loop per activation (moving stays true until the
+            // eyes deactivate); StopAllCoroutines ends it once inactive.
             case EyeState.Stationary:
                 if (active)
                 {
-                    StartCoroutine("MoveEyes");
+                    if (!moving)
+                    {
+                        StartCoroutine("MoveEyes");
+                        moving = true;
+                    }
                 }
                 else
                 {
@@ -121,9 +125,9 @@ public class BeastEyes : MonoBehaviour
             case EyeState.Following:
                 if (active)
                 {
-                    // The player's world position is turned into this transform's local space and
-                    // then used as a localPosition target; the step is 4 units per fixed timestep.
-                    transform.localPosition = Vector3.MoveTowards(transform.localPosition, transform.InverseTransformPoint(Player.playerPos), Time.fixedDeltaTime * 4);
+                    // Steps toward the player's world position by fixedDeltaTime x 4 (0.08 units)
+                    // each frame.
+                    transform.position = Vector3.MoveTowards(transform.position, Player.playerPos, Time.fixedDeltaTime * 4);
 
                     // Reaching within 5 units disarms the eyes, so they fade out instead of
                     // sitting on the player.

@@ -48,8 +48,8 @@ public class Bird : MonoBehaviour {
 	}
 	
 	void Appear(){
-		// At night nothing is shown and no new Appear is scheduled here.
-		if(!Sunset.Instance.night){
+		// At night or after the game ends nothing is shown and no new Appear is scheduled here.
+		if(!Sunset.Instance.night && !gameOver){
 			gameObject.SetActive(true);
 			marker.gameObject.SetActive(false);
 			collider.isTrigger = true;
@@ -84,7 +84,8 @@ public class Bird : MonoBehaviour {
 	void Update () {
 		
 		if(flying){
-			if(transform.position.x < minX || transform.position.x > maxX){
+			// Turns only while heading out, so a frame without a physics step cannot turn it back out.
+			if(transform.position.x < minX && rigidbody.velocity.x < 0 || transform.position.x > maxX && rigidbody.velocity.x > 0){
 				Turn();
 			}
 		
@@ -157,10 +158,12 @@ public class Bird : MonoBehaviour {
 	}
 
 	void LevelEnd(){
+		gameOver = true;
 		gameObject.SetActive(false);
 	}
 
 	void GameOver(string condition){
+		gameOver = true;
 		gameObject.SetActive(false);
 	}
 
