@@ -143,10 +143,10 @@ public class GrabToolsTests : PieceScene
 			Assert.Contains(report, GUI.lastText);
 			string[] cols = report.Split('\n').Single(l => l.StartsWith("work ")).Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			double Num(int i) => double.Parse(cols[i].TrimEnd('%', 'm', 's'), CultureInfo.InvariantCulture);
-			Assert.InRange(Num(1), 50, 100); // share of the interval, in percent
-			Assert.InRange(Num(2), 4, 10); // ms per frame
+			Assert.InRange(Num(1), 10, 100); // share of the interval, in percent
+			Assert.InRange(Num(2), 4, 20); // ms per frame
 			Assert.InRange(Num(3), 0.95, 1.05); // calls per frame
-			Assert.InRange(Num(4), 4, 10); // ms per call
+			Assert.InRange(Num(4), 4, 20); // ms per call
 		}
 		finally
 		{

@@ -93,7 +93,7 @@ public class PiecesTests : PieceScene
 		GameObject cam = Cam();
 		Add<Sunset>(cam);
 		cam.SetActive(true);
-		player = Obj("kade", tag: "Player");
+		player = Obj("player", tag: "Player");
 		Add<BoxCollider2D>(player).size = new Vector2(1, 2);
 		GameObject b = Obj("bird", y: 50, root: true);
 		Add<BoxCollider2D>(b);
@@ -228,9 +228,9 @@ public class PiecesTests : PieceScene
 		Cam().SetActive(true);
 		var reg = Add<Registry>(Obj("registry"));
 		reg.screenCoverWidth = 130;
-		GameObject kade = Obj("kade", tag: "Player");
-		Add<BoxCollider2D>(kade);
-		Add<Rigidbody2D>(kade).gravityScale = 0;
+		GameObject hero = Obj("kade", tag: "Player"); // the name IgnoreKade looks up
+		Add<BoxCollider2D>(hero);
+		Add<Rigidbody2D>(hero).gravityScale = 0;
 		GameObject level = Obj("level", root: true);
 		Transform l = level.transform;
 		var npc = Add<NPC>(Obj("npc", l, 10));
@@ -266,7 +266,7 @@ public class PiecesTests : PieceScene
 
 		Host.Run(0.05f);
 		Assert.Equal(Vector3.one, hit.scale);
-		Assert.Equal(Vector3.zero, kade.transform.position); // inside the floor, yet not pushed out
+		Assert.Equal(Vector3.zero, hero.transform.position); // inside the floor, yet not pushed out
 		Assert.True(chunk.isTrigger && chunk.CompareTag("OneWayPlatform"));
 		Assert.True(blkCol.isTrigger);
 		Assert.True(rock.convex);
@@ -282,7 +282,7 @@ public class PiecesTests : PieceScene
 		hit.gameObject.SetActive(true);
 		Assert.True(hit.color == Color.white && hit.scale == Vector3.one);
 
-		kade.transform.position = new Vector3(20, 2, 0);
+		hero.transform.position = new Vector3(20, 2, 0);
 		float nearX = near.transform.position.x;
 		Host.Run(1);
 		Assert.Equal(1, (npc.transform.rotation * Vector3.forward).z, 3);
@@ -375,21 +375,21 @@ public class PiecesTests : PieceScene
 	[Fact]
 	public void Unlocks_SavedForLivingPlayerWithEggs_NestsHoldEggs()
 	{
-		Player kade = null;
+		Player hero = null;
 		Registry reg = null;
 		GameObject player = null;
 		Nest hen = null, wild = null;
 		Host.RegisterScene(4, "hunt", () =>
 		{
 			reg = Add<Registry>(Obj("registry"));
-			kade = Add<Player>(Obj("kade", root: true)); // only its health is read
+			hero = Add<Player>(Obj("hero", root: true)); // only its health is read
 			player = Obj("body", x: -50, tag: "Player");
 			Add<BoxCollider>(player);
 			Add<Rigidbody>(player).useGravity = false;
 			GameObject end = Obj("end", x: 10, tag: "LevelEnd");
 			Add<BoxCollider>(end).isTrigger = true;
 			var unlock = Add<UnlockHuntingLevel1>(end);
-			unlock.kade = kade;
+			unlock.kade = hero;
 			unlock.levelUnlocked = "Hunt2";
 			GameObject village = Obj("village", x: 20, tag: "LevelEnd");
 			Add<BoxCollider>(village).isTrigger = true;
@@ -418,10 +418,10 @@ public class PiecesTests : PieceScene
 		Visit(10);
 		Assert.False(PreviewLabs.PlayerPrefs.GetBool("Hunt2Unlocked"), "no eggs");
 		reg.eggs = 2;
-		kade.health = 0;
+		hero.health = 0;
 		Visit(10);
 		Assert.False(PreviewLabs.PlayerPrefs.GetBool("Hunt2Unlocked"), "dead");
-		kade.health = 6;
+		hero.health = 6;
 		Visit(10);
 		Assert.True(PreviewLabs.PlayerPrefs.GetBool("Hunt2Unlocked"));
 		Assert.Equal("hunt", PreviewLabs.PlayerPrefs.GetString("LastCompletedLevel"));
