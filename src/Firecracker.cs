@@ -59,9 +59,7 @@ public class Firecracker : MonoBehaviour {
 		if(isShooting){
 			if(other.CompareTag("Enemy") || other.CompareTag("Farmer") || other.CompareTag("Dog")){
 
-				// Velocity is zeroed first, so the halved and 1.4x values below are also zero and
-				// the cracker simply stops on the hit.
-				body.velocity = Vector2.zero;
+				// The cracker bounces off the hit at half its sideways and 1.4x its vertical speed.
 				body.velocity = new Vector3(body.velocity.x/2, body.velocity.y*1.4f);
 				// Switching to the ground-only layer stops it hitting further characters after the
 				// first one.

@@ -36,9 +36,9 @@ public class GameTips : MonoBehaviour {
 
 	void OnEnable () {
 
-		// The int overload excludes the upper bound, so this picks only tips 0 to 2; tip 3 is
-		// never chosen and tip 4 is for the hawk level.
-		curTip = Random.Range(0, 3);
+		// The int overload excludes the upper bound, so this picks tips 0 to 3; tip 4 is for the
+		// hawk level.
+		curTip = Random.Range(0, 4);
 
 		if(Application.loadedLevelName == "HawkLevel"){
 			curTip = 4;

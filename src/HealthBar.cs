@@ -13,8 +13,8 @@ public class HealthBar : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        // A full bar is at health 8; health 4 clips to the left half.
-        sprite.ClipRect = new Rect(0, 0, health / 8f, 1);
+        // A full bar is at the player's starting health 6; health 3 clips to the left half.
+        sprite.ClipRect = new Rect(0, 0, health / 6f, 1);
 	}
 
     public void SetHealth(float newValue)

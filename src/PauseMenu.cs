@@ -56,11 +56,12 @@ public class PauseMenu : MonoBehaviour {
 	}
 
 	void Update () {
-		// Farmer only sets Player.caught, so the catch is picked up here, once.
+		// Farmer only sets Player.caught, so the catch is picked up here, once, and ends the game
+		// for every "GameOver" listener (HUD, pads, timer, death screen).
 		if (!caught && player.caught) {
 			caught = true;
 			Messenger.Broadcast("PlayerCaught");
-			GameOver("");
+			Messenger.Broadcast<string>("GameOver", "");
 		}
 	}
 

@@ -447,10 +447,11 @@ public class Player : MonoBehaviour
 						isChecking = false;
 						lastTouchUp = Time.time;
 						
-						// A release after a press longer than tapTime cancels the tap, so a long
-						// hold followed by a press does not dash.
+						// A quick release arms the double tap; a release after a press longer than
+						// tapTime cancels it, so a long hold followed by a press does not dash.
 						if ((lastTouchUp - lastTouchDown) < tapTime) 
 						{
+							checkTap = true;
 						}
 						else
 						{

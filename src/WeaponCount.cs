@@ -32,19 +32,19 @@ public class WeaponCount : MonoBehaviour
     }
 
      /// <summary>
-     /// Each tap flips state; the first tap shows "crackerJoystick", the next
-     /// "crackerJoystickSelected".
+     /// Each tap flips state; the first tap shows "crackerJoystickSelected", the next
+     /// "crackerJoystick".
      /// </summary>
      void ChangeColor()
     {
       state = !state;
       if(state)
       {
-        sprite.SetSprite("crackerJoystick");
+        sprite.SetSprite("crackerJoystickSelected");
       }
       else
       {
-        sprite.SetSprite("crackerJoystickSelected");
+        sprite.SetSprite("crackerJoystick");
       }
     }
 
