@@ -113,4 +113,72 @@ public class LevelTests : EngineTest
 		Assert.Contains(GameObject.FindGameObjectsWithTag("Egg"), e => Mathf.Abs(e.transform.position.x - 30) < 1);
 		Assert.Equal("1", LevelScene.Get<tk2dTextMesh>(counter, "textField").text);
 	}
+
+	// Job 1
+	[Fact]
+	public void LoadingTipFadesAndSpawnSendsGameInit()
+	{
+		Registry.language = "French";
+		var L = LevelScene.Load(l => l.Add<Spawn>("spawn", 26, 10).gameObject.AddComponent<BoxCollider2D>().isTrigger = true, showTips: true);
+		Host.Frame();
+		Assert.Equal("ASTUCE:", L.gameTips.titleText.text);
+		var images = new HashSet<string>();
+		for (int i = 0; i < 30; i++) { L.gameTips.gameObject.SetActive(false); L.gameTips.gameObject.SetActive(true); images.Add(L.gameTips.tipImage.spriteName); }
+		Assert.Equal(new[] { "image-1", "image-2", "image-3", "image-4" }, images.OrderBy(n => n));
+		var heard = Heard("GameSetup", "GameStart", "GameInit");
+		Host.Run(1.2f);
+		Assert.False(L.loadScreen.gameObject.activeSelf || L.gameTips.gameObject.activeSelf);
+		Host.SetAxis("Horizontal", 1);
+		var spawn = GameObject.Find("spawn");
+		for (int i = 0; i < 60 && !spawn.GetComponent<Spawn>().IsInvoking("CallInit"); i++) Host.Frame();
+		Host.Run(0.03f);
+		Assert.Equal(new[] { "GameSetup", "GameStart" }, heard);
+		Host.Run(0.05f);
+		Assert.Equal("GameInit", heard.Last());
+		Assert.False(spawn.activeSelf);
+	}
+
+	// Job 2
+	[Fact]
+	public void DPadRunsTurnsAndDashesAndCrouchAreasCrouch()
+	{
+		var L = Started(l => Thing(l, "low", "Crouch", 14, 8.5f, 2, 2.6f));
+		Host.Press(L.dPad.GetComponent<tk2dUIItem>(), L.ScreenOf(L.dPad, -2));
+		Host.Run(0.1f);
+		Assert.True(L.body.velocity.x < -20 && L.player.facing == "left");
+		Host.Run(0.3f);
+		Assert.True(L.player.crouching);
+		Assert.InRange(L.body.velocity.x, -7, -5);
+		Host.Run(0.8f);
+		Assert.False(L.player.crouching);
+		Host.Release(L.dPad.GetComponent<tk2dUIItem>());
+		Host.Run(0.5f);
+		var pad = L.dPad.GetComponent<tk2dUIItem>();
+		Vector2 right = L.ScreenOf(L.dPad, 2);
+		Host.Press(pad, right); Host.Frame(); Host.Release(pad); Host.Frame(); Host.Press(pad, right);
+		Host.Run(0.15f);
+		Assert.True(L.player.isDashing && L.player.facing == "right");
+		Assert.InRange(L.body.velocity.x, 50, 55);
+		Host.Run(0.4f);
+		Assert.False(L.player.isDashing);
+	}
+
+	// Job 3
+	[Fact]
+	public void JumpsFromTheGroundOnly()
+	{
+		var L = Started();
+		var jump = L.jumpPad.GetComponent<tk2dUIItem>();
+		Host.Press(jump); Host.Run(0.1f); Host.Release(jump);
+		Assert.True(L.body.velocity.y > 30);
+		Host.Run(0.2f);
+		float vy = L.body.velocity.y;
+		Host.KeyDown("Jump"); Host.Frame(); Host.KeyUp("Jump"); Host.Frame();
+		Assert.True(L.body.velocity.y < vy);
+		Host.Run(2f);
+		var shoot = L.shootPad.GetComponent<tk2dUIItem>();
+		Host.Press(shoot, L.ScreenOf(L.shootPad)); Host.Frame(); Host.Drag(shoot, L.ScreenOf(L.shootPad, 1.5f, 0.5f)); Host.Frame();
+		Host.KeyDown("Jump"); Host.Frame(); Host.KeyUp("Jump"); Host.Run(0.1f);
+		Assert.Equal(0, L.body.velocity.y, 1);
+	}
 }
