@@ -82,8 +82,9 @@ public sealed class LevelScene
 		body = kade.AddComponent<Rigidbody2D>();
 		body.isKinematic = true;
 		body.gravityScale = 10;
-		kade.AddComponent<BoxCollider2D>().size = new Vector2(2, 4);
-		Add("feet", 0, -1.2f, kade).AddComponent<CircleCollider2D>().radius = 0.8f;
+		var box = kade.AddComponent<BoxCollider2D>();
+		box.size = new Vector2(2, 2.5f); box.offset = new Vector2(0, 0.75f);
+		Add("feet", 0, -1.3f, kade).AddComponent<CircleCollider2D>().radius = 0.7f;
 		GameObject s = Add("sprite", 0, 0, kade);
 		s.AddComponent<tk2dSprite>();
 		anim = s.AddComponent<tk2dSpriteAnimator>();

@@ -181,4 +181,119 @@ public class LevelTests : EngineTest
 		Host.KeyDown("Jump"); Host.Frame(); Host.KeyUp("Jump"); Host.Run(0.1f);
 		Assert.Equal(0, L.body.velocity.y, 1);
 	}
+
+	static void Aim(LevelScene L)
+	{
+		var shoot = L.shootPad.GetComponent<tk2dUIItem>();
+		Host.Press(shoot, L.ScreenOf(L.shootPad)); Host.Frame();
+		Host.Drag(shoot, L.ScreenOf(L.shootPad, 1.5f, 0.5f)); Host.Run(0.1f);
+	}
+
+	// Job 4
+	[Fact]
+	public void ShootPadAimsAndFiresAndBulletsHitWalls()
+	{
+		var L = Started(l => { for (int y = 3; y < 7; y++) l.tiles.SetTile(13, y, 0, 0); l.tiles.Build(); });
+		Host.SetAxis("Horizontal", 1); Host.Run(0.1f); Host.SetAxis("Horizontal", 0);
+		Aim(L);
+		Assert.Equal(Player.KadeState.Shooting, L.player.kadeState);
+		Assert.Equal(Vector2.zero, L.body.velocity);
+		Assert.All(LevelScene.Get<Renderer[]>(L.trajectory, "dotRenderers"), d => Assert.True(d.enabled && d.gameObject.activeSelf));
+		Host.Release(L.shootPad.GetComponent<tk2dUIItem>()); Host.Frame();
+		var bullets = LevelScene.Get<BulletCode[]>(L.holder, "bullets");
+		Rigidbody2D shot = bullets.Select(b => b.GetComponent<Rigidbody2D>()).Single(b => !b.isKinematic);
+		Assert.True(shot.velocity.x > 40 && shot.velocity.y > 10);
+		Host.Run(0.5f);
+		Assert.True(shot.isKinematic && shot.transform.position.x == -10);
+		Host.KeyDown("Fire1"); Host.Frame(); Host.KeyUp("Fire1"); Host.Frame();
+		shot = bullets.Select(b => b.GetComponent<Rigidbody2D>()).Single(b => !b.isKinematic);
+		Assert.Equal(0, shot.velocity.y, 1);
+		Host.Run(0.3f);
+		Assert.Equal(-10, shot.transform.position.x);
+		Assert.Contains(LevelScene.Get<GameObject[]>(L.holder, "hitSprites"), h => h.activeSelf && Mathf.Abs(h.transform.position.x - 33.6f) < 1);
+		Assert.All(LevelScene.Get<BulletFragment[]>(L.holder, "bulletFragments"), f => Assert.True(f.gameObject.activeSelf));
+		Assert.True(L.sounds.hit2.isPlaying);
+	}
+
+	// Job 5
+	[Fact]
+	public void FirecrackersSwitchCountDownExplodeAndSwitchBack()
+	{
+		var L = Started(l => Thing(l, "enemy", "Enemy", 26, 13, 1, 4), crackers: 2);
+		var heard = new List<Vector2>();
+		Messenger.AddListener<Vector2>("Explosion", heard.Add);
+		var sprite = L.btWeapon.GetComponentInChildren<tk2dSprite>();
+		Host.Tap(L.btWeapon);
+		Assert.Equal("crackerJoystickSelected", sprite.spriteName);
+		Assert.Equal("2", L.btWeapon.GetComponentInChildren<tk2dTextMesh>().text);
+		Aim(L);
+		Assert.All(LevelScene.Get<tk2dSprite[]>(L.trajectory, "dotSprites"), d => Assert.Equal(Color.red, d.color));
+		Host.Release(L.shootPad.GetComponent<tk2dUIItem>()); Host.Run(0.4f);
+		Assert.Equal("1", L.btWeapon.GetComponentInChildren<tk2dTextMesh>().text);
+		var cracker = LevelScene.Get<Firecracker[]>(L.holder, "crackers").Select(c => c.GetComponent<Rigidbody2D>()).Single(c => !c.isKinematic);
+		Assert.True(cracker.transform.position.x > 26 && cracker.velocity.x > 5);
+		Host.Run(0.7f);
+		Assert.Single(heard);
+		Assert.True(L.sounds.firecracker.isPlaying && LevelScene.Get<bool>(L.follow, "isShaking"));
+		Host.Run(1f);
+		Aim(L); Host.Release(L.shootPad.GetComponent<tk2dUIItem>()); Host.Run(0.3f);
+		Assert.Equal(0, L.registry.crackers);
+		Assert.False(L.trajectory.firecracker);
+		Host.Tap(L.btWeapon);
+		Assert.Equal("crackerJoystick", sprite.spriteName);
+	}
+
+	// Job 6
+	[Fact]
+	public void EggsAndNestsFlyToTheCounterAndCount()
+	{
+		var L = Started(l =>
+		{
+			GameObject n = Thing(l, "nest", "Untagged", 26, 7.7f, 2, 1);
+			n.AddComponent<BoxCollider>(); n.AddComponent<Nest>().henNest = true;
+		});
+		L.holder.MakeEgg(23, 9);
+		Host.Run(1.5f);
+		Host.SetAxis("Horizontal", 1);
+		Host.Run(0.35f);
+		Host.SetAxis("Horizontal", 0);
+		var icon = L.eggCounter.GetComponentInChildren<tk2dSprite>();
+		float pulse = 1;
+		for (int i = 0; i < 240; i++) { Host.Frame(); pulse = Math.Max(pulse, icon.scale.x); }
+		Assert.Equal(5, L.registry.eggs);
+		Assert.Equal("5", L.eggCounter.GetComponentInChildren<tk2dTextMesh>().text);
+		Assert.True(pulse > 1.5f);
+	}
+
+	// Job 7
+	[Fact]
+	public void EnemiesHurtKnockBackAndFlicker()
+	{
+		GameObject hawk = null, farmer = null;
+		var L = Started(l =>
+		{
+			Thing(l, "enemy", "Enemy", 24, 9);
+			(hawk = Thing(l, "hawk", "Hawk", 20, 9)).SetActive(false);
+			(farmer = Thing(l, "farmer", "Farmer", 20, 9)).SetActive(false);
+		});
+		Assert.Equal(1, L.healthBar.GetComponent<tk2dClippedSprite>().ClipRect.width);
+		Host.SetAxis("Horizontal", 1); Host.Run(0.1f); Host.SetAxis("Horizontal", 0);
+		Assert.Equal(4, L.player.health);
+		Host.Run(0.05f);
+		Assert.True(L.body.velocity.x < 0 && L.body.velocity.y > 0);
+		Assert.Equal(4 / 6f, L.healthBar.GetComponent<tk2dClippedSprite>().ClipRect.width, 3);
+		Host.Run(0.2f);
+		Assert.True(L.anim.Sprite.color.a < 1);
+		hawk.transform.position = L.kade.transform.position;
+		hawk.SetActive(true);
+		Host.Run(0.1f);
+		Assert.Equal(4, L.player.health);
+		Messenger.Broadcast<Vector2>("Explosion", (Vector2)L.kade.transform.position + new Vector2(20, 0));
+		Messenger.Broadcast<Vector2>("Explosion", (Vector2)L.kade.transform.position + new Vector2(10, 0));
+		Assert.Equal(2, L.player.health);
+		farmer.transform.position = L.kade.transform.position;
+		farmer.SetActive(true);
+		Host.Run(0.1f);
+		Assert.Equal(0, L.player.health);
+	}
 }
