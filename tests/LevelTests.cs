@@ -1,0 +1,299 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+// Issue 3 (level start, pause, game over, caught, chickens) and issue 6 (one test a job).
+public class LevelTests : EngineTest
+{
+	static List<string> Heard(params string[] names)
+	{
+		var heard = new List<string>();
+		foreach (string n in names) Messenger.AddListener(n, () => heard.Add(n));
+		return heard;
+	}
+
+	// Loads the level, lets PauseMenu start it, shows the pads as a level controller does.
+	static LevelScene Started(Action<LevelScene> setup = null, int crackers = 0)
+	{
+		Registry.language = "English";
+		var L = LevelScene.Load(setup, crackers);
+		Host.Run(0.4f);
+		L.ShowControls();
+		Host.Run(0.4f);
+		return L;
+	}
+
+	static GameObject Thing(LevelScene L, string name, string tag, float x, float y, float w = 2, float h = 4, bool trigger = true)
+	{
+		GameObject go = L.Add(name, x, y);
+		go.tag = tag;
+		var box = go.AddComponent<BoxCollider2D>();
+		box.size = new Vector2(w, h); box.isTrigger = trigger;
+		return go;
+	}
+
+	[Fact]
+	public void LevelStartsThroughPauseMenu()
+	{
+		Registry.language = "English";
+		var L = LevelScene.Load();
+		Host.Frame();
+		var heard = Heard("GameSetup", "GameStart");
+		Assert.Equal("LOADING", L.loadScreen.text.text);
+		Host.Run(0.3f);
+		Assert.Equal(new[] { "GameSetup", "GameStart" }, heard);
+		Assert.False(L.body.isKinematic);
+		Host.Run(1f);
+		Assert.False(L.loadScreen.gameObject.activeSelf);
+		Host.SetAxis("Horizontal", 1);
+		Host.Run(0.3f);
+		Assert.True(L.body.velocity.x > 20 && L.kade.transform.position.x > 25);
+	}
+
+	[Fact]
+	public void PauseGameStopsTimeAndResumeRestartsIt()
+	{
+		var L = Started();
+		L.pauseMenu.PauseGame();
+		Host.Frame();
+		Assert.Equal(0, Time.timeScale);
+		Assert.True(L.pausePanel.gameObject.activeSelf);
+		float t = Time.time;
+		Host.Run(0.5f);
+		Assert.Equal(t, Time.time);
+		Host.Tap(L.pausePanel.btResume);
+		Assert.Equal(1, Time.timeScale);
+		Assert.False(L.pauseMenu.paused || L.pausePanel.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void FallingOutShowsTheDeathScreen()
+	{
+		var L = Started();
+		L.kade.transform.position = new Vector3(20, -6);
+		Host.Frame();
+		Assert.True(L.deathScreen.gameObject.activeSelf);
+		Assert.Equal("GAME\nOVER", L.deathScreen.title.text);
+	}
+
+	[Fact]
+	public void CaughtPlayerEndsTheGame()
+	{
+		var L = Started();
+		var heard = Heard("PlayerCaught");
+		L.player.caught = true; // what Farmer.CatchPlayer sets
+		Host.Run(0.5f);
+		Assert.Single(heard);
+		Assert.True(L.deathScreen.gameObject.activeSelf);
+		Assert.False(L.dPad.gameObject.activeSelf || L.shootPad.gameObject.activeSelf);
+		Assert.Equal(0, L.healthBar.GetComponent<tk2dClippedSprite>().color.a);
+	}
+
+	[Fact]
+	public void ShotChickenDropsAnEggAndLowersTheCounter()
+	{
+		ChickenCounter counter = null;
+		var L = Started(l =>
+		{
+			for (int i = 0; i < 2; i++)
+			{
+				GameObject c = Thing(l, "chicken", "Tame", 30 + 10 * i, LevelScene.FloorTop + 1, 1, 2, false);
+				c.AddComponent<Rigidbody2D>();
+				c.AddComponent<Chicken>();
+			}
+			GameObject cc = l.Add("chickenCounter", 10, 13, l.ui);
+			l.Add<tk2dTextMesh>("count", 1, 0, cc); l.Add<tk2dSprite>("icon", 0, 0, cc);
+			l.statusBar.chickenCounter = counter = cc.AddComponent<ChickenCounter>();
+		});
+		Assert.Equal("2", LevelScene.Get<tk2dTextMesh>(counter, "textField").text);
+		Host.KeyDown("Fire1"); Host.Frame(); Host.KeyUp("Fire1");
+		Host.Run(0.3f);
+		Assert.Single(GameObject.FindGameObjectsWithTag("Tame"));
+		Assert.Contains(GameObject.FindGameObjectsWithTag("Egg"), e => Mathf.Abs(e.transform.position.x - 30) < 1);
+		Assert.Equal("1", LevelScene.Get<tk2dTextMesh>(counter, "textField").text);
+	}
+
+	// Job 1
+	[Fact]
+	public void LoadingTipFadesAndSpawnSendsGameInit()
+	{
+		Registry.language = "French";
+		var L = LevelScene.Load(l => l.Add<Spawn>("spawn", 26, 10).gameObject.AddComponent<BoxCollider2D>().isTrigger = true, showTips: true);
+		Host.Frame();
+		Assert.Equal("ASTUCE:", L.gameTips.titleText.text);
+		var images = new HashSet<string>();
+		for (int i = 0; i < 30; i++) { L.gameTips.gameObject.SetActive(false); L.gameTips.gameObject.SetActive(true); images.Add(L.gameTips.tipImage.spriteName); }
+		Assert.Equal(new[] { "image-1", "image-2", "image-3", "image-4" }, images.OrderBy(n => n));
+		var heard = Heard("GameSetup", "GameStart", "GameInit");
+		Host.Run(1.2f);
+		Assert.False(L.loadScreen.gameObject.activeSelf || L.gameTips.gameObject.activeSelf);
+		Host.SetAxis("Horizontal", 1);
+		var spawn = GameObject.Find("spawn");
+		for (int i = 0; i < 60 && !spawn.GetComponent<Spawn>().IsInvoking("CallInit"); i++) Host.Frame();
+		Host.Run(0.03f);
+		Assert.Equal(new[] { "GameSetup", "GameStart" }, heard);
+		Host.Run(0.05f);
+		Assert.Equal("GameInit", heard.Last());
+		Assert.False(spawn.activeSelf);
+	}
+
+	// Job 2
+	[Fact]
+	public void DPadRunsTurnsAndDashesAndCrouchAreasCrouch()
+	{
+		var L = Started(l => Thing(l, "low", "Crouch", 14, 8.5f, 2, 2.6f));
+		Host.Press(L.dPad.GetComponent<tk2dUIItem>(), L.ScreenOf(L.dPad, -2));
+		Host.Run(0.1f);
+		Assert.True(L.body.velocity.x < -20 && L.player.facing == "left");
+		Host.Run(0.3f);
+		Assert.True(L.player.crouching);
+		Assert.InRange(L.body.velocity.x, -7, -5);
+		Host.Run(0.8f);
+		Assert.False(L.player.crouching);
+		Host.Release(L.dPad.GetComponent<tk2dUIItem>());
+		Host.Run(0.5f);
+		var pad = L.dPad.GetComponent<tk2dUIItem>();
+		Vector2 right = L.ScreenOf(L.dPad, 2);
+		Host.Press(pad, right); Host.Frame(); Host.Release(pad); Host.Frame(); Host.Press(pad, right);
+		Host.Run(0.15f);
+		Assert.True(L.player.isDashing && L.player.facing == "right");
+		Assert.InRange(L.body.velocity.x, 50, 55);
+		Host.Run(0.4f);
+		Assert.False(L.player.isDashing);
+	}
+
+	// Job 3
+	[Fact]
+	public void JumpsFromTheGroundOnly()
+	{
+		var L = Started();
+		var jump = L.jumpPad.GetComponent<tk2dUIItem>();
+		Host.Press(jump); Host.Run(0.1f); Host.Release(jump);
+		Assert.True(L.body.velocity.y > 30);
+		Host.Run(0.2f);
+		float vy = L.body.velocity.y;
+		Host.KeyDown("Jump"); Host.Frame(); Host.KeyUp("Jump"); Host.Frame();
+		Assert.True(L.body.velocity.y < vy);
+		Host.Run(2f);
+		var shoot = L.shootPad.GetComponent<tk2dUIItem>();
+		Host.Press(shoot, L.ScreenOf(L.shootPad)); Host.Frame(); Host.Drag(shoot, L.ScreenOf(L.shootPad, 1.5f, 0.5f)); Host.Frame();
+		Host.KeyDown("Jump"); Host.Frame(); Host.KeyUp("Jump"); Host.Run(0.1f);
+		Assert.Equal(0, L.body.velocity.y, 1);
+	}
+
+	static void Aim(LevelScene L)
+	{
+		var shoot = L.shootPad.GetComponent<tk2dUIItem>();
+		Host.Press(shoot, L.ScreenOf(L.shootPad)); Host.Frame();
+		Host.Drag(shoot, L.ScreenOf(L.shootPad, 1.5f, 0.5f)); Host.Run(0.1f);
+	}
+
+	// Job 4
+	[Fact]
+	public void ShootPadAimsAndFiresAndBulletsHitWalls()
+	{
+		var L = Started(l => { for (int y = 3; y < 7; y++) l.tiles.SetTile(13, y, 0, 0); l.tiles.Build(); });
+		Host.SetAxis("Horizontal", 1); Host.Run(0.1f); Host.SetAxis("Horizontal", 0);
+		Aim(L);
+		Assert.Equal(Player.KadeState.Shooting, L.player.kadeState);
+		Assert.Equal(Vector2.zero, L.body.velocity);
+		Assert.All(LevelScene.Get<Renderer[]>(L.trajectory, "dotRenderers"), d => Assert.True(d.enabled && d.gameObject.activeSelf));
+		Host.Release(L.shootPad.GetComponent<tk2dUIItem>()); Host.Frame();
+		var bullets = LevelScene.Get<BulletCode[]>(L.holder, "bullets");
+		Rigidbody2D shot = bullets.Select(b => b.GetComponent<Rigidbody2D>()).Single(b => !b.isKinematic);
+		Assert.True(shot.velocity.x > 40 && shot.velocity.y > 10);
+		Host.Run(0.5f);
+		Assert.True(shot.isKinematic && shot.transform.position.x == -10);
+		Host.KeyDown("Fire1"); Host.Frame(); Host.KeyUp("Fire1"); Host.Frame();
+		shot = bullets.Select(b => b.GetComponent<Rigidbody2D>()).Single(b => !b.isKinematic);
+		Assert.Equal(0, shot.velocity.y, 1);
+		Host.Run(0.3f);
+		Assert.Equal(-10, shot.transform.position.x);
+		Assert.Contains(LevelScene.Get<GameObject[]>(L.holder, "hitSprites"), h => h.activeSelf && Mathf.Abs(h.transform.position.x - 33.6f) < 1);
+		Assert.All(LevelScene.Get<BulletFragment[]>(L.holder, "bulletFragments"), f => Assert.True(f.gameObject.activeSelf));
+		Assert.True(L.sounds.hit2.isPlaying);
+	}
+
+	// Job 5
+	[Fact]
+	public void FirecrackersSwitchCountDownExplodeAndSwitchBack()
+	{
+		var L = Started(l => Thing(l, "enemy", "Enemy", 26, 13, 1, 4), crackers: 2);
+		var heard = new List<Vector2>();
+		Messenger.AddListener<Vector2>("Explosion", heard.Add);
+		var sprite = L.btWeapon.GetComponentInChildren<tk2dSprite>();
+		Host.Tap(L.btWeapon);
+		Assert.Equal("crackerJoystickSelected", sprite.spriteName);
+		Assert.Equal("2", L.btWeapon.GetComponentInChildren<tk2dTextMesh>().text);
+		Aim(L);
+		Assert.All(LevelScene.Get<tk2dSprite[]>(L.trajectory, "dotSprites"), d => Assert.Equal(Color.red, d.color));
+		Host.Release(L.shootPad.GetComponent<tk2dUIItem>()); Host.Run(0.4f);
+		Assert.Equal("1", L.btWeapon.GetComponentInChildren<tk2dTextMesh>().text);
+		var cracker = LevelScene.Get<Firecracker[]>(L.holder, "crackers").Select(c => c.GetComponent<Rigidbody2D>()).Single(c => !c.isKinematic);
+		Assert.True(cracker.transform.position.x > 26 && cracker.velocity.x > 5);
+		Host.Run(0.7f);
+		Assert.Single(heard);
+		Assert.True(L.sounds.firecracker.isPlaying && LevelScene.Get<bool>(L.follow, "isShaking"));
+		Host.Run(1f);
+		Aim(L); Host.Release(L.shootPad.GetComponent<tk2dUIItem>()); Host.Run(0.3f);
+		Assert.Equal(0, L.registry.crackers);
+		Assert.False(L.trajectory.firecracker);
+		Host.Tap(L.btWeapon);
+		Assert.Equal("crackerJoystick", sprite.spriteName);
+	}
+
+	// Job 6
+	[Fact]
+	public void EggsAndNestsFlyToTheCounterAndCount()
+	{
+		var L = Started(l =>
+		{
+			GameObject n = Thing(l, "nest", "Untagged", 26, 7.7f, 2, 1);
+			n.AddComponent<BoxCollider>(); n.AddComponent<Nest>().henNest = true;
+		});
+		L.holder.MakeEgg(23, 9);
+		Host.Run(1.5f);
+		Host.SetAxis("Horizontal", 1);
+		Host.Run(0.35f);
+		Host.SetAxis("Horizontal", 0);
+		var icon = L.eggCounter.GetComponentInChildren<tk2dSprite>();
+		float pulse = 1;
+		for (int i = 0; i < 240; i++) { Host.Frame(); pulse = Math.Max(pulse, icon.scale.x); }
+		Assert.Equal(5, L.registry.eggs);
+		Assert.Equal("5", L.eggCounter.GetComponentInChildren<tk2dTextMesh>().text);
+		Assert.True(pulse > 1.5f);
+	}
+
+	// Job 7
+	[Fact]
+	public void EnemiesHurtKnockBackAndFlicker()
+	{
+		GameObject hawk = null, farmer = null;
+		var L = Started(l =>
+		{
+			Thing(l, "enemy", "Enemy", 24, 9);
+			(hawk = Thing(l, "hawk", "Hawk", 20, 9)).SetActive(false);
+			(farmer = Thing(l, "farmer", "Farmer", 20, 9)).SetActive(false);
+		});
+		Assert.Equal(1, L.healthBar.GetComponent<tk2dClippedSprite>().ClipRect.width);
+		Host.SetAxis("Horizontal", 1); Host.Run(0.1f); Host.SetAxis("Horizontal", 0);
+		Assert.Equal(4, L.player.health);
+		Host.Run(0.05f);
+		Assert.True(L.body.velocity.x < 0 && L.body.velocity.y > 0);
+		Assert.Equal(4 / 6f, L.healthBar.GetComponent<tk2dClippedSprite>().ClipRect.width, 3);
+		Host.Run(0.2f);
+		Assert.True(L.anim.Sprite.color.a < 1);
+		hawk.transform.position = L.kade.transform.position;
+		hawk.SetActive(true);
+		Host.Run(0.1f);
+		Assert.Equal(4, L.player.health);
+		Messenger.Broadcast<Vector2>("Explosion", (Vector2)L.kade.transform.position + new Vector2(20, 0));
+		Messenger.Broadcast<Vector2>("Explosion", (Vector2)L.kade.transform.position + new Vector2(10, 0));
+		Assert.Equal(2, L.player.health);
+		farmer.transform.position = L.kade.transform.position;
+		farmer.SetActive(true);
+		Host.Run(0.1f);
+		Assert.Equal(0, L.player.health);
+	}
+}
