@@ -228,4 +228,50 @@ public class TutorialTests : EngineTest
 		Host.Run(0.4f);
 		Assert.Equal(spawnFarm.position.x, LevelScene.Current.kade.transform.position.x);
 	}
+	string Said => speech.GetComponent<tk2dTextMesh>().text;
+
+	[Fact]
+	public void HintsLoopAFingerUntilThePlayerTouchesTheControl()
+	{
+		AtFarm("French", hints: true);
+		var item = L.dPad.GetComponent<tk2dUIItem>();
+		Host.SetAxis("Horizontal", 1);
+		RunUntil(() => Said == "UTILISATION BOUTONS GAUCHE ET DROIT\nDE CIRCULER", 2);
+		Host.SetAxis("Horizontal", 0);
+		Host.Run(0.55f);
+		Assert.True(L.dPad.right);
+		Assert.Equal(L.dPad.transform.localPosition.y, dpadFinger.transform.localPosition.y, 2);
+		L.pauseMenu.PauseGame();
+		Host.Frame();
+		Assert.Equal(0, dpadFinger.color.a);
+		Host.Tap(L.pausePanel.btResume);
+		Assert.Equal(1, dpadFinger.color.a);
+		Host.Press(item, L.ScreenOf(L.dPad, 2)); // the player holds the right half
+		Host.Run(0.3f);
+		Assert.False(dpadFinger.gameObject.activeSelf || GameObject.Find("DPadTutorial"));
+		Assert.False(th.active);
+
+		RunUntil(() => Said == "TAP BOUTON POUR SAUT", 2);
+		Host.Release(item);
+		Assert.True(L.jumpPad.GetComponentInChildren<tk2dSprite>().color.a > 0);
+		Host.Run(0.55f);
+		Assert.Equal(L.jumpPad.transform.localPosition, finger.transform.localPosition);
+		Assert.Equal("jumpJoystickDown", L.jumpPad.GetComponentInChildren<tk2dSprite>().spriteName);
+		Host.Tap(L.jumpPad.GetComponent<tk2dUIItem>());
+		Host.Run(0.3f);
+		Assert.False(GameObject.Find("JumpTutorial"));
+
+		Host.Press(item, L.ScreenOf(L.dPad, 2));
+		RunUntil(() => Said == "GLISSER A TIRER\nFRAPPE LE POULET DEUX FOIS", 2);
+		Host.Release(item);
+		float x = L.shootPad.transform.localPosition.x;
+		Host.Run(0.8f);
+		Assert.True(L.player.acting);
+		Assert.Equal("shootJoystickDown", L.shootPad.GetComponentInChildren<tk2dSprite>().spriteName);
+		Assert.InRange(L.shootPad.transform.localPosition.x, x + 1, x + 3.9f);
+		Host.Tap(L.shootPad.GetComponent<tk2dUIItem>());
+		Host.Run(0.3f);
+		Assert.False(L.player.acting || finger.gameObject.activeSelf || GameObject.Find("ShootTutorial"));
+		Assert.Equal(x, L.shootPad.transform.localPosition.x);
+	}
 }
