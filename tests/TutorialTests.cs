@@ -118,7 +118,7 @@ public class TutorialTests : EngineTest
 				chicken.AddComponent<Chicken>();
 			}
 		}, crackers: 1, name: "TutorialLevel");
-		foreach (string n in new[] { "GameInit", "StoppedTalking", "PlayerFinishedLevel", "LevelEnd", "ShowWeapon" })
+		foreach (string n in new[] { "GameInit", "StoppedTalking", "PlayerFinishedLevel", "LevelEnd", "ShowWeapon", "CollectedEgg" })
 			Messenger.AddListener(n, () => heard.Add(n));
 		return L;
 	}
@@ -273,5 +273,30 @@ public class TutorialTests : EngineTest
 		Host.Run(0.3f);
 		Assert.False(L.player.acting || finger.gameObject.activeSelf || GameObject.Find("ShootTutorial"));
 		Assert.Equal(x, L.shootPad.transform.localPosition.x);
+	}
+	[Fact]
+	public void ShotChickenLeadsToTheEggThenTheWeapon()
+	{
+		AtFarm(chick: true);
+		Host.KeyDown("Fire1"); Host.Frame(); Host.KeyUp("Fire1");
+		RunUntil(() => !chicken.activeSelf, 1);
+		Assert.Equal("COLLECT EGGS AND\nSELL THEM AT THE SHOP", Said);
+		Host.Run(0.4f);
+		Assert.Equal(1, L.eggCounter.transform.Find("icon").GetComponent<tk2dSprite>().color.a);
+		Assert.Equal(0, L.healthBar.GetComponent<tk2dClippedSprite>().color.a);
+		Host.SetAxis("Horizontal", 1);
+		RunUntil(() => !th.active, 2);
+		Host.SetAxis("Horizontal", 0);
+		Assert.Contains("CollectedEgg", heard);
+		Host.Run(0.3f);
+		Assert.False(L.btWeapon.GetComponent<BoxCollider2D>().enabled);
+		Host.Run(0.15f);
+		Assert.True(L.btWeapon.GetComponent<BoxCollider2D>().enabled && speech.gameObject.activeSelf);
+		Assert.Equal("TAP THE BUTTON TO\nSWITCH WEAPONS", Said);
+		Host.Run(0.65f);
+		Assert.Contains("ShowWeapon", heard);
+		Assert.Equal(1, L.healthBar.GetComponent<tk2dClippedSprite>().color.a);
+		Host.Run(0.6f);
+		Assert.Equal(L.btWeapon.transform.localPosition + new Vector3(1.2f, 0, -4), weaponFinger.transform.localPosition);
 	}
 }
