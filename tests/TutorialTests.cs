@@ -20,7 +20,7 @@ public class TutorialTests : EngineTest
 	readonly List<string> heard = new List<string>();
 
 	// The tutorial scene: house and mom on the left, shamba and shop in the middle, the farm
-	// (exits at 240 and 340, spawn point at 272) on the right, on a floor that runs past the tile map.
+	// (exits at 240 and 330, spawn point at 272) on the right, on a floor that runs past the tile map.
 	LevelScene Tutorial(bool replay, string language = "English", bool hints = false, bool chick = false)
 	{
 		Registry.language = language;
@@ -58,7 +58,7 @@ public class TutorialTests : EngineTest
 			GameObject sp = l.Add("spawnPoint", 272, y);
 			sp.AddComponent<BoxCollider2D>().isTrigger = true;
 			begin = Exit(l, "levelBegin", 240, -3);
-			end = Exit(l, "levelEnd", 340, 3);
+			end = Exit(l, "levelEnd", 330, 3);
 			jogoo = l.Add("jogoo", 330, y);
 			jogoo.AddComponent<tk2dSprite>();
 			l.enemyArrow.target = jogoo.transform;
@@ -162,7 +162,7 @@ public class TutorialTests : EngineTest
 	}
 
 	// Waits for a dialogue, then taps through it 0.45 s after each line shows; gives each line's
-	// face and the letters typed by then.
+	// face and the three letters typed by then.
 	List<string> Dialogue()
 	{
 		var lines = new List<string>();
@@ -170,7 +170,7 @@ public class TutorialTests : EngineTest
 		while (th.content.activeSelf)
 		{
 			Host.Run(0.45f);
-			lines.Add(th.faceSprite.spriteName + ":" + th.textBox.text);
+			lines.Add(th.faceSprite.spriteName + ":" + th.textBox.text.Substring(0, 3));
 			TapScreen();
 		}
 		return lines;
@@ -202,17 +202,17 @@ public class TutorialTests : EngineTest
 		Assert.Equal("To", th.textBox.text);
 		TapScreen(); // too early: input opens 0.4 s after a line shows
 		Assert.True(th.content.activeSelf);
-		Assert.Equal(new[] { "kadeHappy:Tod" }, Dialogue().Select(s => s.Substring(0, s.IndexOf(':') + 4)));
+		Assert.Equal(new[] { "kadeHappy:Tod" }, Dialogue());
 		Assert.Contains("StoppedTalking", heard);
 
 		Host.Run(1f);
 		Assert.Equal(spawnHouse.position.x + 11, mom.position.x, 1);
 		Assert.True(mom.GetComponent<tk2dSpriteAnimator>().IsPlaying("scold"));
-		Assert.Equal(new[] { "mom:KAD", "mom:I t", "kade:Oka" }, Dialogue().Select(s => s.Substring(0, s.IndexOf(':') + 4)));
+		Assert.Equal(new[] { "mom:KAD", "mom:I t", "kade:Oka" }, Dialogue());
 		RunUntil(() => shop.gameObject.activeSelf, 2);
-		Assert.Equal(new[] { "shopkeeper", "kadeHappy", "shopkeeper", "shopkeeper", "kadeHappy" }, Dialogue().Select(s => s.Split(':')[0]));
-		Assert.Equal(new[] { "kadeHappy", "mom" }, Dialogue().Select(s => s.Split(':')[0]));
-		Assert.Equal(new[] { "kadeSad:Thi", "kadeHappy:I c" }, Dialogue().Select(s => s.Substring(0, s.IndexOf(':') + 4)));
+		Assert.Equal(new[] { "shopkeeper:Hi ", "kadeHappy:IS ", "shopkeeper:Hah", "shopkeeper:If ", "kadeHappy:Oka" }, Dialogue());
+		Assert.Equal(new[] { "kadeHappy:Mom", "mom:If " }, Dialogue());
+		Assert.Equal(new[] { "kadeSad:Thi", "kadeHappy:I c" }, Dialogue());
 		Assert.True(L.player.farming);
 		Assert.Equal(spawnShamba.position.x, L.kade.transform.position.x, 1);
 
@@ -298,5 +298,77 @@ public class TutorialTests : EngineTest
 		Assert.Equal(1, L.healthBar.GetComponent<tk2dClippedSprite>().color.a);
 		Host.Run(0.6f);
 		Assert.Equal(L.btWeapon.transform.localPosition + new Vector3(1.2f, 0, -4), weaponFinger.transform.localPosition);
+	}
+	[Fact]
+	public void RoosterThenFirecrackerStartsTheChase()
+	{
+		AtFarm();
+		L.statusBar.ShowBtWeapon(); // what the level does once the first egg is picked up
+		Messenger.Broadcast("ShowWeapon");
+		Host.Run(0.4f);
+		float kx = L.kade.transform.position.x;
+		Host.Tap(L.btWeapon);
+		// 40 to one side lands within 30 of an exit either way, so it moves 60 inward
+		Assert.Contains(jogoo.transform.position.x, new[] { kx - 40 + 60, kx + 40 - 60 });
+		Assert.True(L.enemyArrow._active);
+		Assert.Equal("USE A FIRECRACKER TO\n HIT THE ROOSTER", Said);
+		Host.Run(0.2f);
+		Assert.False(weaponFinger.gameObject.activeSelf || GameObject.Find("weaponTutorial"));
+
+		var booms = new List<Vector2>();
+		Messenger.AddListener<Vector2>("Explosion", p => booms.Add(p));
+		Host.KeyDown("Fire1"); Host.Frame(); Host.KeyUp("Fire1");
+		RunUntil(() => booms.Count > 0, 2);
+		Assert.Equal("ESCAPE FROM THE FARM\nWHEN THE FARMER COMES", Said);
+		Assert.False(L.enemyArrow._active);
+		Assert.True(begin.init && end.init && end.GetComponent<BoxCollider2D>().enabled);
+		float t = Time.time;
+		RunUntil(() => farmer.gameObject.activeSelf, 4.5f);
+		Assert.InRange(Time.time - t, 3, 4.05f);
+		Assert.True(L.player.acting);
+		Host.Run(0.9f);
+		Assert.True(farmer.chasing);
+		Assert.Equal(farmer.transform, L.follow.target);
+		Assert.Equal(farmer.transform, L.enemyArrow.target);
+		Host.Run(2.2f);
+		Assert.Equal(L.kade.transform, L.follow.target);
+		Host.Run(0.7f);
+		Assert.False(L.player.acting);
+		Assert.True(L.follow.useOffset);
+	}
+	[Theory]
+	[InlineData(2)]
+	[InlineData(0)]
+	public void OpenExitLeadsToTheShopAndTheMenu(int eggs)
+	{
+		AtFarm();
+		Registry.GoToLevels = false;
+		PreviewLabs.PlayerPrefs.SetInt("Eggs", 5);
+		L.registry.eggs = eggs; // picked up on the farm
+		begin.Enable(); end.Enable(); // what the first explosion after the rooster does
+		Host.SetAxis("Horizontal", 1);
+		RunUntil(() => heard.Contains("PlayerFinishedLevel"), 4);
+		Host.SetAxis("Horizontal", 0);
+		Assert.True(L.player.finished && L.player.acting && L.player.moveRight);
+		Assert.DoesNotContain("LevelEnd", heard);
+		Host.Run(1.05f);
+		Assert.Contains("LevelEnd", heard);
+		RunUntil(() => shop.gameObject.activeSelf, 1);
+		Assert.Equal(5 + eggs, PreviewLabs.PlayerPrefs.GetInt("Eggs"));
+		Assert.True(PreviewLabs.PlayerPrefs.GetBool("Level2Unlocked"));
+		Assert.False(PauseMenu.initialised);
+		Assert.Equal(spawnShop.position.x - 12, L.kade.transform.position.x, 0);
+		if (eggs > 0)
+		{
+			// the greeting's tap opens the overlay, which talks on
+			Assert.Equal(new[] { "shopkeeper:Hi ", "shopkeeper:Wow", "shopkeeper:Bri", "kadeHappy:Oka" }, Dialogue());
+			RunUntil(() => Application.loadedLevel == 0, 1);
+		}
+		else
+		{
+			Assert.Equal(new[] { "shopkeeper:Bri", "kadeHappy:Oka" }, Dialogue());
+			RunUntil(() => Application.loadedLevelName == "MainMenu", 1);
+		}
+		Assert.Equal(eggs == 0, Registry.GoToLevels); // the menu opens on its level page
 	}
 }
