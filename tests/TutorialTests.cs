@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 // Issue 7: the tutorial level (story, hints, eggs and weapons, the rooster and the chase, the shop).
