@@ -1,0 +1,143 @@
+using System.Linq;
+using UnityEngine;
+
+// Issue 8: the farm rush level, the shop's tally, the generated farm, the farmer's chase and his house.
+public class FarmRushTests : EngineTest
+{
+	LevelScene L;
+	FarmRushController rush;
+	FarmExit begin, end;
+	ShopControl shop;
+	ShopOverlay overlay;
+	EggStack stack;
+	TextHolder text;
+
+	static GameObject Box(LevelScene l, string name, float x, float y, float w, float h, bool trigger, GameObject parent = null)
+	{
+		GameObject go = l.Add(name, x, y, parent);
+		var box = go.AddComponent<BoxCollider2D>();
+		box.size = new Vector2(w, h); box.isTrigger = trigger;
+		return go;
+	}
+
+	static tk2dUIItem Button(LevelScene l, string name, GameObject parent, float x, float y)
+	{
+		var item = Box(l, name, x, y, 4, 2, false, parent).AddComponent<tk2dUIItem>();
+		l.Add<tk2dTextMesh>("text", 0, 0, item.gameObject);
+		return item;
+	}
+
+	// The dialogue box under the level camera: face and typed text, yes/no buttons, the speech bubble.
+	static TextHolder Talk(LevelScene l)
+	{
+		GameObject t = l.Add("TextHolder", 0, -8, l.cam);
+		var th = t.AddComponent<TextHolder>();
+		th.content = l.Add("content", 0, 0, t);
+		th.content.SetActive(false);
+		th.textBox = l.Add<tk2dTextMesh>("text", 0, 0, th.content);
+		th.faceSprite = l.Add<tk2dSprite>("face", -10, 0, th.content);
+		th.buttons = l.Add("buttons", 0, -3, t);
+		th.btYes = Button(l, "btYes", th.buttons, -3, 0);
+		th.btNo = Button(l, "btNo", th.buttons, 3, 0);
+		th.speech = l.Add<tk2dTextMesh>("speech", 0, 14, t).gameObject.AddComponent<SpeechText>();
+		l.Add<tk2dSlicedSprite>("bubble", 0, 0, th.speech.gameObject);
+		LevelScene.Set(th, "textArrow", l.Add("arrow", 8, 0, th.content).transform);
+		return th;
+	}
+
+	static void Click()
+	{
+		Host.KeyDown("mouse0"); Host.Frame(); Host.KeyUp("mouse0"); Host.Frame();
+	}
+
+	static FarmExit Exit(LevelScene l, string name, float x)
+	{
+		GameObject e = Box(l, name, x, LevelScene.FloorTop + 5, 4, 10, true);
+		Box(l, "wallCollider", 0, 0, 2, 10, false, e);
+		Box(l, "sprite", 0, 0, 2, 10, false, e).GetComponent<BoxCollider2D>().enabled = false;
+		return e.AddComponent<FarmExit>();
+	}
+
+	// The farm rush level as its scene holds it (scene index 3, so the shop overlay shows the tally):
+	// the controller, the entrance and far exit, the spawn trigger, the shop on its own floor with its
+	// overlay and egg stack, and a one-minute countdown.
+	void Rush(int eggs = 0, bool finalSale = false)
+	{
+		Registry.language = "English";
+		LevelScene.Register(3, "FarmRush", l =>
+		{
+			L = l;
+			l.timer.countDown = true; l.timer.setMinutes = 1;
+			text = Talk(l);
+			begin = Exit(l, "levelBegin", 4);
+			end = Exit(l, "levelEnd", 60);
+			Box(l, "spawnPoint", 24, LevelScene.FloorTop + 5, 2, 10, true).AddComponent<Spawn>();
+			Box(l, "shopFloor", 300, 5, 80, 4, false).layer = LayerMask.NameToLayer("Ground");
+			GameObject s = l.Add("shop", 300, 15);
+			shop = s.AddComponent<ShopControl>();
+			shop.kade = l.player; shop.textHolder = text; shop.finalSale = finalSale;
+			shop.spawnShop = l.Add("spawnShop", 0, -5.8f, s).transform;
+			GameObject o = l.Add("ShopOverlay", 0, 0);
+			overlay = shop.overlay = o.AddComponent<ShopOverlay>();
+			overlay.shopControl = shop; overlay.textHolder = text; overlay.timer = l.timer;
+			overlay.bg = l.Add<tk2dSlicedSprite>("bg", 0, 0, o);
+			overlay.innerBg = l.Add<tk2dSlicedSprite>("innerBg", 0, 0, o);
+			GameObject c = l.Add("content", 0, 0, o);
+			overlay.content = c.transform;
+			foreach (var f in typeof(ShopOverlay).GetFields().Where(f => f.FieldType == typeof(tk2dTextMesh)))
+				f.SetValue(overlay, l.Add<tk2dTextMesh>(f.Name, 0, 0, c));
+			overlay.btContinue = Button(l, "btContinue", c, -5, -6);
+			overlay.btReplay = Button(l, "btReplay", c, 5, -6);
+			stack = l.Add<EggStack>("eggStack", 0, 2, c);
+			stack.addEggs = true; stack.countText = l.Add<tk2dTextMesh>("count", 4, 0, stack.gameObject);
+			stack.currentStack = Enumerable.Range(0, 5).Select(i => l.Add<tk2dSprite>("egg", i, 0, stack.gameObject)).ToArray();
+			foreach (tk2dSprite e in stack.currentStack) e.color = Color.clear;
+			var grab = l.Add<Screengrab>("screengrab", 0, 0, o);
+			grab.screengrabRenderer = l.Add<SpriteRenderer>("image", 0, 0, grab.gameObject);
+			grab.btScreengrab = Button(l, "btScreengrab", grab.gameObject, 0, 0);
+			grab.btShare = Button(l, "btShare", grab.gameObject, 0, -3);
+			grab.btBack = Button(l, "btBack", grab.gameObject, 0, 3);
+			overlay.screengrabTaker = grab;
+			rush = l.Add<FarmRushController>("FarmRushController");
+			rush.kade = l.player; rush.textHolder = text; rush.cam = l.follow; rush.timer = l.timer;
+			rush.statusBar = l.statusBar; rush.levelBegin = begin; rush.levelEnd = end; rush.shop = shop;
+			rush.spawnPoint = l.Add("spawn", 24, 9).transform;
+			rush.kadeSpawn = l.Add("kadeSpawn", 10, LevelScene.FloorTop + 2).transform;
+		});
+		Host.LoadLevel(3);
+		Registry.Instance.eggs = eggs;
+	}
+
+	[Fact]
+	public void RushWalksInCountsDownAndLeadsToTheShop()
+	{
+		Rush();
+		Host.Frame();
+		Assert.Equal(10, L.kade.transform.position.x);
+		var heard = new System.Collections.Generic.List<string>();
+		foreach (string n in new[] { "GameInit", "TimeUp", "LevelEnd" }) Messenger.AddListener(n, () => heard.Add(n));
+		for (int i = 0; i < 180 && heard.Count == 0; i++) Host.Frame();
+		Assert.Equal(new[] { "GameInit" }, heard);
+		Assert.InRange(L.kade.transform.position.x, 22, 27);
+		Assert.True(LevelScene.Get<BoxCollider2D>(begin, "blockCollider").enabled);
+		Assert.False(begin.GetComponent<BoxCollider2D>().enabled);
+		Assert.Equal("LevelEnd", end.tag);
+		Host.Run(2f);
+		Assert.True(L.dPad.btLeft.color.a > 0.7f && L.jumpPad.GetComponentInChildren<tk2dSprite>().color.a > 0.7f);
+		Assert.Equal(1, L.healthBar.GetComponent<tk2dClippedSprite>().color.a);
+		Assert.Equal("0:58", L.timer.GetComponent<tk2dTextMesh>().text);
+		Host.Run(58.2f);
+		Assert.Equal(new[] { "GameInit", "TimeUp" }, heard);
+		Assert.True(begin.GetComponent<BoxCollider2D>().enabled && begin.init);
+		Assert.False(LevelScene.Get<BoxCollider2D>(begin, "blockCollider").enabled);
+		Host.SetAxis("Horizontal", -1);
+		Host.Run(1.2f);
+		Assert.True(L.player.finished && PauseMenu.Instance.finished);
+		Host.Run(1f);
+		Assert.Equal("LevelEnd", heard.Last());
+		Host.Run(0.6f);
+		Assert.True(shop.gameObject.activeSelf);
+		Assert.Equal(300, L.cam.transform.position.x);
+		Assert.InRange(L.kade.transform.position.x, 288, 300);
+	}
+}
