@@ -88,7 +88,7 @@ public class FarmRushTests : EngineTest
 				f.SetValue(overlay, l.Add<tk2dTextMesh>(f.Name, 0, 0, c));
 			overlay.btContinue = Button(l, "btContinue", c, -5, -6);
 			overlay.btReplay = Button(l, "btReplay", c, 5, -6);
-			stack = l.Add<EggStack>("eggStack", 0, 2, c);
+			overlay.eggStack = stack = l.Add<EggStack>("eggStack", 0, 2, c);
 			stack.addEggs = true; stack.countText = l.Add<tk2dTextMesh>("count", 4, 0, stack.gameObject);
 			stack.currentStack = Enumerable.Range(0, 5).Select(i => l.Add<tk2dSprite>("egg", i, 0, stack.gameObject)).ToArray();
 			foreach (tk2dSprite e in stack.currentStack) e.color = Color.clear;
@@ -139,5 +139,54 @@ public class FarmRushTests : EngineTest
 		Assert.True(shop.gameObject.activeSelf);
 		Assert.Equal(300, L.cam.transform.position.x);
 		Assert.InRange(L.kade.transform.position.x, 288, 300);
+	}
+
+	[Fact]
+	public void ShopAddsTheRunsEggsAndTalliesThem()
+	{
+		PreviewLabs.PlayerPrefs.SetInt("Eggs", 7);
+		Rush(eggs: 3);
+		Host.Run(2f); // walked in, the countdown runs
+		Messenger.Broadcast("PlayerFinishedLevel"); // what an exit sends; it stops the timer
+		L.timer.currentTime = 125; // as if the run took 2:05
+		Messenger.Broadcast("LevelEnd");
+		Host.Run(1.6f);
+		Assert.Equal(10, PreviewLabs.PlayerPrefs.GetInt("Eggs"));
+		Assert.True(text.content.activeSelf);
+		Assert.Equal("shopkeeper", text.faceSprite.spriteName);
+		Click();
+		Host.Run(1.1f);
+		Assert.Equal(0.4f, overlay.bg.color.a, 3);
+		Assert.True(overlay.content.gameObject.activeSelf);
+		Assert.Equal("EGGS", overlay.eggLabel.text);
+		Host.Run(0.4f);
+		Assert.NotEqual("3", stack.countText.text);
+		Host.Run(1.5f);
+		Assert.Equal("3", stack.countText.text);
+		Assert.Equal(new[] { 1f, 1, 1, 0, 0 }, stack.currentStack.Select(e => e.color.a));
+		Assert.Equal("2:05", overlay.timeCount.text);
+		Assert.Equal("10", overlay.totalEggCount.text);
+		Assert.True(overlay.btContinue.gameObject.activeSelf && overlay.btReplay.gameObject.activeSelf);
+		Host.Tap(overlay.btContinue);
+		Host.Run(0.6f);
+		Assert.Equal(0, Application.loadedLevel);
+	}
+
+	[Fact]
+	public void ShopWithoutEggsAsksForThemAndTheFinalSaleReturnsToTheLevels()
+	{
+		Rush(eggs: 0, finalSale: true);
+		Host.Run(0.4f);
+		Messenger.Broadcast("LevelEnd");
+		Host.Run(1.6f);
+		Assert.Equal("shopkeeper", text.faceSprite.spriteName);
+		Click();
+		Host.Run(0.6f);
+		Assert.Equal("kadeHappy", text.faceSprite.spriteName);
+		Click();
+		Host.Run(0.8f);
+		Assert.False(overlay.gameObject.activeSelf);
+		Assert.True(Registry.GoToLevels);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 }
