@@ -110,7 +110,7 @@ public class TileManager : MonoBehaviour {
 				if(xIndex > minWidth && xIndex < stopPoint && j == groundLevel + 1) {
 					Vector2 objectIndex = map.GetTilePosition((int)xIndex + i + 1, j);
 					if(!makeHole && !makeSlope) {
-						SpawnObject(objectIndex);
+						SpawnObject(objectIndex, (int)xIndex + i);
 						MakeFence(objectIndex);
 					}
 				}
@@ -295,11 +295,11 @@ public class TileManager : MonoBehaviour {
 		return returnCont;
 	}
 
-	private void SpawnObject (Vector2 pos) {
+	private void SpawnObject (Vector2 pos, int column) {
 		// Spawns only every 2 to 5 columns, taking turns between the house-or-object slot and the
 		// bush slot.
-		if(xIndex >= lastSpawn + nextSpawn) {
-			lastSpawn = (int)xIndex;
+		if(column >= lastSpawn + nextSpawn) {
+			lastSpawn = column;
 			nextSpawn = Random.Range(minSpawn,maxSpawn);
 			last = -last;
 			if(last > 0) {

@@ -189,4 +189,101 @@ public class FarmRushTests : EngineTest
 		Assert.True(Registry.GoToLevels);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
+
+	// A prefab as the asset holds it: switched on, but kept under an inactive root outside the scene.
+	static GameObject Prefab(GameObject shelf, string name, float w, float h, bool house = false)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = shelf.transform;
+		go.AddComponent<tk2dSprite>().scale = new Vector3(w, h, 1);
+		go.AddComponent<ObjectAdjuster>().house = house;
+		if (house)
+		{
+			go.tag = "House"; go.layer = LayerMask.NameToLayer("Structure");
+			var box = go.AddComponent<BoxCollider2D>();
+			box.size = new Vector2(w, h); box.offset = new Vector2(0, h / 2); box.isTrigger = true;
+		}
+		return go;
+	}
+
+	static System.Collections.Generic.IEnumerable<ObjectAdjuster> Placed(string group) =>
+		GameObject.Find(group).transform.Cast<Transform>().Select(t => t.GetComponent<ObjectAdjuster>()).ToArray();
+
+	static int Top(tk2dTileMap map, int x) =>
+		Enumerable.Range(0, 15).Last(y => map.GetTile(x, y, 0) >= 0 || map.GetTile(x, y, 1) >= 0);
+
+	[Fact]
+	public void FarmIsGeneratedInChunksAndItsObjectsSettleOnTheGround()
+	{
+		var shelf = new GameObject("prefabs");
+		shelf.SetActive(false);
+		TileManager gen = null;
+		AnimalManager animals = null;
+		L = LevelScene.Load(l =>
+		{
+			LevelScene.Set(l.tiles, "tiles", null);
+			l.tiles.width = 400;
+			l.kade.transform.localPosition = new Vector3(20, 22);
+			gen = l.map.AddComponent<TileManager>();
+			gen.spawnChance = gen.objectSpawnChance = 0; gen.houseRatio = 0.9f; // every slot gets its object, mostly houses
+			gen.fence = Prefab(shelf, "fence", 1, 2);
+			gen.objectCache = new[] { Prefab(shelf, "tree", 3, 6) };
+			gen.houseCache = new[] { Prefab(shelf, "houseA", 14, 6, true), Prefab(shelf, "houseB", 14, 6, true) };
+			gen.bushCache = new[] { Prefab(shelf, "bush", 2, 2) };
+			animals = l.Add<AnimalManager>("animals");
+			for (int i = 0; i < 4; i++) l.Add("goat", 0, 0, animals.gameObject);
+			animals.minX = 40; animals.maxX = 400;
+		});
+		Host.Frame();
+		float[] xs = animals.transform.Cast<Transform>().Select(t => t.position.x).ToArray();
+		Assert.True(xs.Zip(xs.Skip(1), (a, b) => a <= b).All(b => b) && xs[0] >= 40 && xs[3] <= 400, string.Join(" ", xs));
+		var heard = new System.Collections.Generic.List<string>();
+		Messenger.AddListener("BuiltMap", () => heard.Add("BuiltMap"));
+		Host.Run(0.35f);
+		tk2dTileMap map = L.tiles;
+		int[] top = Enumerable.Range(0, map.width).Select(x => Top(map, x)).ToArray();
+		Assert.All(top.Take(gen.minWidth + 1).Concat(top.Skip(map.width - 24)), t => Assert.Equal(7, t));
+		Assert.Contains(8, top); // a slope up, and the slope back down by the end
+		int holes = 0;
+		GameObject over = null;
+		for (int x = 1; x < map.width; x++)
+		{
+			if (top[x] >= top[x - 1]) continue;
+			if (map.GetTile(x - 1, top[x - 1], 1) >= 0) continue; // the foot of a slope down
+			int w = 0;
+			while (top[x + w] < top[x - 1]) w++;
+			Assert.InRange(w, 3, 4);
+			Assert.True(x > gen.minWidth && x + w < map.width - 30, "hole at " + x);
+			Assert.Equal(new[] { 5, 6 }, new[] { map.GetTile(x - 1, top[x - 1], 0), map.GetTile(x + w, top[x - 1], 0) }.OrderBy(t => t));
+			if (holes++ == 0) // an object set down across the hole
+				over = (GameObject)Object.Instantiate(Prefab(shelf, "cart", 12, 2), map.GetTilePosition(x, top[x - 1] + 1) + new Vector3(w * 1.2f, 0), Quaternion.identity);
+			x += w;
+		}
+		Assert.True(holes > 0);
+		var placed = new[] { "_houses", "_objects", "_bushes" }.SelectMany(Placed).OrderBy(o => o.transform.position.x).ToArray();
+		int[] cols = placed.Select(o => Mathf.RoundToInt(o.transform.position.x / 2.4f) - 2).ToArray();
+		for (int k = 1; k < cols.Length; k++)
+			if (Enumerable.Range(cols[k - 1], cols[k] - cols[k - 1] + 2).All(c => top[c] == top[cols[k]] && map.GetTile(c, top[c], 0) == 0))
+				Assert.InRange(cols[k] - cols[k - 1], 2, 5);
+			else Assert.True(cols[k] - cols[k - 1] >= 2);
+		Assert.All(placed.Zip(placed.Skip(1), (a, b) => a.name == "bush(Clone)" ^ b.name == "bush(Clone)"), Assert.True);
+		var fences = Placed("_fence").Select(o => o.transform.position.x).OrderBy(x => x).ToArray();
+		Assert.All(fences.Zip(fences.Skip(1), (a, b) => b - a), d => Assert.True(d >= 4.4f));
+		Assert.Empty(heard);
+		Host.Run(0.7f);
+		Assert.Single(heard);
+		Assert.False(L.body.isKinematic); // "GameStart" followed
+		int ground = 1 << LayerMask.NameToLayer("Ground");
+		foreach (ObjectAdjuster o in placed.Where(o => o.gameObject.activeSelf))
+		{
+			float e = o.GetComponent<tk2dSprite>().GetBounds().extents.x, x = o.transform.position.x, y = o.transform.position.y;
+			for (int i = 0; i <= 7; i++)
+				Assert.True(Physics2D.Linecast(new Vector2(x - e - 0.6f + i * (2 * e + 1.2f) / 7, y + 1), new Vector2(x - e - 0.6f + i * (2 * e + 1.2f) / 7, y - 1), ground), o.name + " at " + x);
+		}
+		var houses = placed.Where(o => o.name.StartsWith("house")).ToArray();
+		Assert.Contains(houses, h => h.GetComponent<tk2dSprite>().color == Color.green);
+		var standing = houses.Where(h => h.gameObject.activeSelf).ToArray();
+		Assert.All(standing.Zip(standing.Skip(1), (a, b) => b.transform.position.x - a.transform.position.x), d => Assert.True(d >= 14));
+		Assert.False(over.activeSelf);
+	}
 }
