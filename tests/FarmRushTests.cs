@@ -286,4 +286,60 @@ public class FarmRushTests : EngineTest
 		Assert.All(standing.Zip(standing.Skip(1), (a, b) => b.transform.position.x - a.transform.position.x), d => Assert.True(d >= 14));
 		Assert.False(over.activeSelf);
 	}
+
+	// The farmer as the scene holds him: parked and switched off by his Start until a chase sends him.
+	static Farmer Farmer(LevelScene l, TextHolder th)
+	{
+		GameObject f = l.Add("farmer", 60, LevelScene.FloorTop + 2);
+		f.tag = "Farmer"; f.layer = LayerMask.NameToLayer("Farmer");
+		f.AddComponent<Rigidbody2D>().gravityScale = 10;
+		f.AddComponent<BoxCollider2D>().size = new Vector2(2, 4);
+		l.Add("feet", 0, -1.2f, f).AddComponent<CircleCollider2D>().radius = 0.8f;
+		GameObject s = l.Add("sprite", 0, 0, f);
+		s.AddComponent<tk2dSprite>(); s.AddComponent<tk2dSpriteAnimator>(); s.AddComponent<MeshRenderer>();
+		var farmer = f.AddComponent<Farmer>();
+		farmer.textHolder = th;
+		farmer.leftCheck = l.Add("leftCheck", -0.8f, -2.05f, f).transform;
+		farmer.midCheck = l.Add("midCheck", 0, -2.05f, f).transform;
+		farmer.rightCheck = l.Add("rightCheck", 0.8f, -2.05f, f).transform;
+		return farmer;
+	}
+
+	[Fact]
+	public void TimeUpSendsTheFarmerWhoCatchesThePlayer()
+	{
+		Registry.language = "English";
+		Farmer farmer = null;
+		L = LevelScene.Load(l =>
+		{
+			text = Talk(l);
+			farmer = Farmer(l, text);
+			var control = l.Add<FarmerControl>("FarmerControl");
+			control.farmer = farmer; control.textHolder = text;
+			GameObject dog = Box(l, "dog", 80, LevelScene.FloorTop + 1, 3, 2, false);
+			dog.tag = "Dog"; dog.SetActive(false);
+			dog.AddComponent<Rigidbody2D>().gravityScale = 10;
+			control.dog = dog.AddComponent<Dog>();
+			LevelScene.Set(control, "_active", true);
+		});
+		foreach (Collider2D u in L.ui.GetComponentsInChildren<Collider2D>()) // the UI layer meets no character
+			foreach (Collider2D c in farmer.GetComponentsInChildren<Collider2D>()) Physics2D.IgnoreCollision(u, c);
+		Host.Run(0.4f);
+		L.ShowControls();
+		var heard = new System.Collections.Generic.List<string>();
+		Messenger.AddListener("PlayerCaught", () => heard.Add("PlayerCaught"));
+		Assert.False(farmer.gameObject.activeSelf);
+		UnityEngine.Random.InitState(3); // the farmer's turn (the dog's is even odds)
+		Messenger.Broadcast("TimeUp");
+		Assert.True(farmer.gameObject.activeSelf);
+		Assert.Equal("SOMEONE'S COMING!\nI'D BETTER LEAVE", text.speech.GetComponent<tk2dTextMesh>().text);
+		Host.Run(4f);
+		Assert.Same(farmer.transform, L.enemyArrow.target);
+		Assert.True(farmer.chasing);
+		Assert.InRange(farmer.transform.position.x, L.kade.transform.position.x, L.cam.transform.position.x + 47);
+		Host.Run(4f);
+		Assert.True(L.player.caught);
+		Assert.Single(heard);
+		Assert.True(L.deathScreen.gameObject.activeSelf);
+	}
 }
