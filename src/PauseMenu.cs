@@ -29,6 +29,8 @@ public class PauseMenu : MonoBehaviour {
 	Color screenFaderColor;
 	Player player;
 	bool caught;
+	SmoothFollow2D follow;
+	Transform followTarget;
 
 	void Awake () {
 		Instance = this;
@@ -42,6 +44,7 @@ public class PauseMenu : MonoBehaviour {
 		screenUnits = new Rect(-tk2dCamera.Instance.TargetResolution.x / 40f, -tk2dCamera.Instance.TargetResolution.y / 40f,
 		                       tk2dCamera.Instance.TargetResolution.x / 20f, tk2dCamera.Instance.TargetResolution.y / 20f);
 		player = GameObject.Find("kade").GetComponent<Player>();
+		follow = GetComponent<SmoothFollow2D>();
 	}
 
 	void Start () {
@@ -81,12 +84,26 @@ public class PauseMenu : MonoBehaviour {
 		showingPauseMenu = true;
 		Time.timeScale = 0;
 		Messenger.Broadcast("PauseGame");
+		// The camera stops following so the options and quit panels can pan it; the panel finds the
+		// camera as its parent on enable, then stays where it is for "back" to pan to. A second tap
+		// of the pause button keeps the first pause's place and target.
+		if (!follow.paused) {
+			follow.pausePos = transform.position;
+			followTarget = follow.target;
+		}
+		follow.paused = true;
 		pauseMenu.gameObject.SetActive(true);
+		pauseMenu.transform.parent = null;
 		// The panel fills in its eggs and time on Setup.
 		Messenger.Broadcast("Setup");
 	}
 
 	public void ResumeGame () {
+		// The camera is back where the pause found it before the panel rejoins it.
+		transform.position = follow.pausePos;
+		pauseMenu.transform.parent = transform;
+		follow.target = followTarget;
+		follow.paused = false;
 		pauseMenu.gameObject.SetActive(false);
 		paused = false;
 		showingPauseMenu = false;
