@@ -296,4 +296,102 @@ public class LevelTests : EngineTest
 		Host.Run(0.1f);
 		Assert.Equal(0, L.player.health);
 	}
+
+	// Job 8
+	[Fact]
+	public void NoHealthCriesIntoGameOverThenRetryAndMenu()
+	{
+		GameObject enemy = null;
+		var L = Started(l => { l.player.health = 2; (enemy = Thing(l, "enemy", "Enemy", 24, 9)).AddComponent<Deactivator>(); });
+		Registry.language = "French";
+		var heard = Heard("PlayerDead");
+		Host.SetAxis("Horizontal", 1); Host.Run(0.1f); Host.SetAxis("Horizontal", 0);
+		Assert.Single(heard);
+		Assert.False(enemy.GetComponent<BoxCollider2D>().enabled);
+		Host.Run(2f);
+		Assert.True(L.anim.IsPlaying("crying") && L.sounds.cry.isPlaying);
+		Assert.False(L.deathScreen.gameObject.activeSelf);
+		Host.Run(1.2f);
+		Assert.True(L.deathScreen.gameObject.activeSelf);
+		Assert.Equal("FIN DU JEU", L.deathScreen.title.text);
+		Assert.Equal("ESSAYE\nENCORE", L.deathScreen.btRetry.GetComponentInChildren<tk2dTextMesh>().text);
+		Assert.False(L.dPad.gameObject.activeSelf || L.jumpPad.gameObject.activeSelf);
+		Assert.Equal(0, L.healthBar.GetComponent<tk2dClippedSprite>().color.a);
+		Host.Tap(L.deathScreen.btRetry);
+		var L2 = LevelScene.Current;
+		Assert.NotSame(L, L2);
+		Host.Run(0.4f);
+		L2.kade.transform.position = new Vector3(30, -6);
+		Host.Frame();
+		Assert.True(L2.deathScreen.gameObject.activeSelf);
+		Host.Tap(L2.deathScreen.btMenu);
+		Assert.Equal(0, Application.loadedLevel);
+	}
+
+	// Job 9
+	[Fact]
+	public void PauseButtonPausesShowsTheRunAndPansToOptionsAndQuit()
+	{
+		var L = Started();
+		L.registry.eggs = 3; PreviewLabs.PlayerPrefs.SetInt("Eggs", 40);
+		L.timer.Init(); Host.Run(1.2f);
+		Vector3 at = L.cam.transform.position;
+		Host.Tap(L.pauseButton.GetComponent<tk2dUIItem>());
+		Host.Run(0.5f);
+		Assert.Equal(0, Time.timeScale);
+		Assert.Equal(0, L.dPad.btLeft.color.a + L.shootPad.sprite.color.a);
+		Assert.Equal(new[] { "3", "40", "0:01" }, new[] { L.pausePanel.eggText.text, L.pausePanel.totalEggsText.text, L.pausePanel.timeText.text });
+		Action<tk2dUIItem, Vector3> pan = (bt, to) => { Host.Tap(bt); Host.Run(0.8f); Assert.Equal(to, L.cam.transform.position); };
+		pan(L.pausePanel.btOptions, new Vector3(-60, 20, -10));
+		pan(L.options.btBack, at);
+		pan(L.pausePanel.btQuit, new Vector3(-120, 20, -10));
+		pan(L.quit.btNo, at);
+		Host.Tap(L.pausePanel.btResume);
+		Assert.Equal(1, Time.timeScale);
+		Assert.False(L.pausePanel.gameObject.activeSelf);
+		Host.Run(0.5f);
+		Assert.True(L.dPad.btLeft.color.a > 0.5f && L.shootPad.sprite.color.a > 0.5f);
+		Host.SetAxis("Horizontal", 1); Host.Run(1f);
+		Assert.True(L.cam.transform.position.x > at.x + 10);
+		Host.Tap(L.pauseButton.GetComponent<tk2dUIItem>());
+		Host.Tap(L.pausePanel.btRetry);
+		Host.Run(0.8f);
+		var L2 = LevelScene.Current;
+		Assert.NotSame(L, L2);
+		Host.Run(0.4f); L2.ShowControls(); Host.Run(0.4f);
+		Host.Tap(L2.pauseButton.GetComponent<tk2dUIItem>());
+		Host.Tap(L2.pausePanel.btQuit); Host.Run(0.8f);
+		Host.Tap(L2.quit.btYes);
+		Assert.True(L2.screenFader.gameObject.activeSelf);
+		Host.Run(0.5f);
+		Assert.Equal(0, Application.loadedLevel);
+		PauseMenu.initialised = false;
+	}
+
+	// Job 10
+	[Fact]
+	public void CameraLooksAheadStaysInBoundsShakesAndRestsAtSetCamY()
+	{
+		var L = Started(l =>
+		{
+			l.follow.xOffset = 4; l.follow.maxX = 70;
+			Thing(l, "camY", "Untagged", 32, 9, 2, 6).AddComponent<SetCamY>()._y = 22;
+		});
+		Host.SetAxis("Horizontal", 1); Host.Run(0.8f); Host.SetAxis("Horizontal", 0); Host.Run(2f);
+		Transform cam = L.cam.transform, kade = L.kade.transform;
+		Assert.Equal(kade.position.x + 4, cam.position.x, 1);
+		Assert.Equal(22, cam.position.y, 1);
+		Assert.True(Vector3.Distance(cam.position, L.ui.transform.position) < 0.01f);
+		Host.SetAxis("Horizontal", -1); Host.Frame(); Host.SetAxis("Horizontal", 0); Host.Run(2f);
+		Assert.Equal(kade.position.x - 4, cam.position.x, 1);
+		Messenger.Broadcast<Vector2>("Explosion", Vector2.zero);
+		var ys = new List<float>();
+		for (int i = 0; i < 60; i++) { Host.Frame(); ys.Add(cam.position.y - 22); }
+		Assert.True(ys.Zip(ys.Skip(1), (a, b) => a * b < 0).Count(flip => flip) >= 8 && ys.Max(Math.Abs) < 0.41f);
+		Host.Run(0.5f);
+		Assert.Equal(22, cam.position.y, 1);
+		kade.position = new Vector3(120, 10);
+		Host.Run(2f);
+		Assert.Equal(70, cam.position.x);
+	}
 }
