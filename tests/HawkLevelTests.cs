@@ -162,7 +162,6 @@ public class HawkLevelTests : EngineTest
 		Assert.True(farmer.gameObject.activeSelf && farmer.transform.position.x > L.kade.transform.position.x + 30);
 		Assert.True(RunUntil(() => heard.Contains("ReachedKade"), 5));
 		float gap = farmer.transform.position.x - L.kade.transform.position.x;
-		Console.WriteLine($"DBG gap {gap} kade {L.kade.transform.position} farmer {farmer.transform.position} t {Time.time}");
 		Assert.InRange(gap, 10, 14);
 		Host.Run(0.2f);
 		Assert.True(text.active);
@@ -280,5 +279,55 @@ public class HawkLevelTests : EngineTest
 			if (i % 50 == 49) hp.Add(L.player.health);
 		}
 		Assert.Equal(new float[] { 4, 4, 2, 2 }, hp);
+	}
+
+	// A short fight (2.4 to 3.6 s on the timer) up to the moment time runs out.
+	List<string> TimeUp()
+	{
+		timerSeconds = 3;
+		Fight(60, 100);
+		var heard = Heard("TimeUp", "ReachedKade", "StoppedTalking");
+		Assert.True(RunUntil(() => heard.Contains("TimeUp"), 8));
+		return heard;
+	}
+
+	[Fact]
+	public void TimeUpSendsTheHawkOffAndTheFarmerThanksThePlayer()
+	{
+		var heard = TimeUp();
+		Assert.True(L.player.alive);
+		Host.Run(0.4f);
+		Assert.Equal(0, L.timer.GetComponent<tk2dTextMesh>().color.a);
+		Assert.Equal(0, L.healthBar.GetComponent<tk2dClippedSprite>().color.a);
+		Assert.False(LevelScene.Get<bool>(L.dPad, "visible") || L.enemyArrow._active);
+		Assert.True(RunUntil(() => !hawk.gameObject.activeSelf, 5));
+		Assert.Equal(44, hawk.transform.position.y, 1); // its ceiling
+		Assert.True(RunUntil(() => heard.Contains("ReachedKade"), 5));
+		Assert.InRange(farmer.transform.position.x - L.kade.transform.position.x, 10, 14);
+		Host.Run(0.2f);
+		Assert.Equal(3, Talk());
+		Assert.True(PreviewLabs.PlayerPrefs.GetBool("HasBike"));
+	}
+
+	[Fact]
+	public void FinalShopTalkEndsOnTheCredits()
+	{
+		var asked = new List<object>();
+		Host.missingLevel = asked.Add;
+		TimeUp();
+		Assert.True(RunUntil(() => text.active, 6));
+		Talk();
+		Host.Run(1.2f);
+		Assert.True(boss.shopTransform.gameObject.activeSelf);
+		Assert.Equal(120, L.cam.transform.position.x);
+		Assert.InRange(L.kade.transform.position.x, 109, 120);
+		Host.Run(1.3f);
+		Assert.InRange(farmer.transform.position.x, 106, L.kade.transform.position.x);
+		Assert.Equal(5, Talk());
+		Host.Run(0.35f);
+		Assert.True(Registry.showCredits);
+		Assert.Empty(asked);
+		Host.Run(0.5f);
+		Assert.Equal(new object[] { 0 }, asked);
 	}
 }
