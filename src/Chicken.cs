@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Sits on each chicken (tag "Tame"), with a Rigidbody2D and a trigger collider.
+// Sits on each chicken (tag "Tame"), with a Rigidbody2D and a collider.
 public class Chicken : MonoBehaviour {
 
 	[HideInInspector]

@@ -59,7 +59,7 @@ namespace UnityEngine
 		internal static float levelLoadTime;
 		static float fixedAccumulator;
 		internal static object pendingLevel;
-		internal static Func<object, bool> sceneLoader;
+		internal static Action<object> sceneLoader;
 
 		internal static IEnumerable<GameObject> Live() => objects.Where(o => !o.destroyed).ToList();
 		internal static IEnumerable<GameObject> Roots() => Live().Where(o => o.transform.parent == null);
@@ -378,7 +378,7 @@ namespace UnityEngine
 			foreach (GameObject root in Roots().Where(r => !keptOnLoad.Contains(r)).ToList()) DestroyNow(root);
 			pendingDestroy.Clear();
 			levelLoadTime = Time.time;
-			bool known = sceneLoader != null && sceneLoader(level);
+			sceneLoader?.Invoke(level);
 			if (sendLoaded) foreach (MonoBehaviour b in ActiveBehaviours()) Call(b, "OnLevelWasLoaded", Application.loadedLevel);
 		}
 

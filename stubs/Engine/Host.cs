@@ -35,7 +35,7 @@ namespace UnityEngine
 		// The player's start: the engine opens the first scene itself, with no OnLevelWasLoaded.
 		public static void LoadFirstLevel(int index = 0) => Engine.LoadLevelNow(index, false);
 
-		static bool BuildScene(object level)
+		static void BuildScene(object level)
 		{
 			var entry = level is int i ? scenes.Where(s => s.Key == i) : scenes.Where(s => s.Value.name == (string)level);
 			if (!entry.Any())
@@ -43,13 +43,12 @@ namespace UnityEngine
 				Application.loadedLevel = level is int n ? n : -1;
 				Application.loadedLevelName = level as string ?? "";
 				missingLevel?.Invoke(level);
-				return false;
+				return;
 			}
 			var scene = entry.First();
 			Application.loadedLevel = scene.Key;
 			Application.loadedLevelName = scene.Value.name;
 			scene.Value.build();
-			return true;
 		}
 
 		public static void Frame(float dt = FrameTime) => Engine.Step(dt);

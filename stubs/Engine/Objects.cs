@@ -105,7 +105,6 @@ namespace UnityEngine
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag) => Engine.Live().FirstOrDefault(o => o.activeInHierarchy && o.tag == tag);
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Live().Where(o => o.activeInHierarchy && o.tag == tag).ToArray();
 	}
 
@@ -171,8 +170,6 @@ namespace UnityEngine
 				Engine.RefreshActivation(gameObject);
 			}
 		}
-
-		public void SetParent(Transform p) => parent = p;
 
 		public Vector3 position
 		{
