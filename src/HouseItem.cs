@@ -54,7 +54,7 @@ public class HouseItem : MonoBehaviour {
 
 	void Ask(){
 		questioning = true;
-		TextHolder.Instance.Display("Take radio?", "help", false);
+		TextHolder.Instance.Display("Take radio?", "help", false, true);
 	}
 
 	void FarmerChase(){

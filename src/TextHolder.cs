@@ -98,14 +98,15 @@ public class TextHolder : MonoBehaviour {
 	}
 
 	// Universal display function for the game.
-	public void Display (string message, string sprite, bool single=false) {
+	public void Display (string message, string sprite, bool single=false, bool question=false) {
 		messageList.Add (message);
 		spriteList.Add (sprite);
 		
 		if(single)
 			singleMessage = true;
 		
-		isSpeech = isQuestion = false;
+		isSpeech = false;
+		isQuestion = question;
 
 		if(!active) {
 			active = true;
@@ -192,7 +193,7 @@ public class TextHolder : MonoBehaviour {
 			buttons.SetActive (false);
 
 			index = 0;
-			active = singleMessage = false;
+			active = singleMessage = isQuestion = false;
 			messageList.Clear ();
 			spriteList.Clear ();
 			content.SetActive (false);

@@ -37,6 +37,7 @@ public class FarmRushTests : EngineTest
 		th.textBox = l.Add<tk2dTextMesh>("text", 0, 0, th.content);
 		th.faceSprite = l.Add<tk2dSprite>("face", -10, 0, th.content);
 		th.buttons = l.Add("buttons", 0, -3, t);
+		th.buttons.SetActive(false); // shown for a question only
 		th.btYes = Button(l, "btYes", th.buttons, -3, 0);
 		th.btNo = Button(l, "btNo", th.buttons, 3, 0);
 		th.speech = l.Add<tk2dTextMesh>("speech", 0, 14, t).gameObject.AddComponent<SpeechText>();
@@ -341,5 +342,56 @@ public class FarmRushTests : EngineTest
 		Assert.True(L.player.caught);
 		Assert.Single(heard);
 		Assert.True(L.deathScreen.gameObject.activeSelf);
+	}
+
+	// The farmer's house, hidden off the level until a door calls Init: a floor, the spawn, the exit
+	// trigger at the right wall and the radio left of the spawn (3D colliders, as its scripts expect).
+	[Theory, InlineData(true), InlineData(false)]
+	public void HouseRadioQuestionSendsTheFarmerAndTheExitLeadsBack(bool yes)
+	{
+		Registry.language = "English";
+		Farmer farmer = null; FarmerHouse house = null; HouseItem radio = null;
+		L = LevelScene.Load(l =>
+		{
+			text = Talk(l);
+			farmer = Farmer(l, text);
+			GameObject h = l.Add("house", 400, 14);
+			house = h.AddComponent<FarmerHouse>();
+			house.spawn = l.Add("spawn", 0, 2, h).transform;
+			Box(l, "floor", 0, -2, 40, 4, false, h).layer = LayerMask.NameToLayer("Ground");
+			l.Add<HouseExit>("exit", 14, 2, h).gameObject.AddComponent<BoxCollider>().isTrigger = true;
+			radio = l.Add<HouseItem>("radio", -8, 1.5f, h);
+			radio.gameObject.AddComponent<BoxCollider>(); radio.farmer = farmer;
+			l.kade.AddComponent<Rigidbody>().useGravity = false; // the player's body for the house's 3D contacts
+			var box = l.kade.AddComponent<BoxCollider>();
+			box.size = new Vector3(2, 2.5f, 1); box.center = new Vector3(0, 0.75f);
+		});
+		Host.Run(0.4f);
+		L.ShowControls();
+		Assert.False(house.gameObject.activeSelf);
+		house.Init(new Vector3(30, LevelScene.FloorTop + 2)); // what a door would do; no script in the level calls it
+		Host.Frame();
+		Assert.True(house.gameObject.activeSelf && L.follow.clamped);
+		Assert.Equal(new Vector3(400, 16), L.kade.transform.position);
+		Assert.Equal(new Vector3(400, 20.81047f, -10), L.cam.transform.position);
+		Host.SetAxis("Horizontal", -1);
+		for (int i = 0; i < 120 && !text.content.activeSelf; i++) Host.Frame();
+		Host.SetAxis("Horizontal", 0);
+		Host.Run(0.5f);
+		Assert.StartsWith("Ta", text.textBox.text);
+		Assert.True(text.faceSprite.spriteName == "help" && text.buttons.activeSelf);
+		Assert.Equal(new Vector3(400, 20.81047f, -10), L.cam.transform.position);
+		Host.Tap(yes ? text.btYes : text.btNo);
+		Assert.False(text.content.activeSelf || text.buttons.activeSelf);
+		Assert.Equal(yes, radio.transform.parent == null);
+		Assert.Equal(yes, radio.GetComponent<BoxCollider>().enabled);
+		Host.Run(1.8f);
+		Assert.InRange(L.kade.transform.position.x, 30, 34); // walked on for the tenth of a second before StopPlayer
+		Assert.False(text.buttons.activeSelf);
+		Assert.InRange(L.cam.transform.position.x, 29, 37); // put at the door, then following again
+		Assert.False(L.player.acting || L.follow.clamped || farmer.gameObject.activeSelf);
+		Host.Run(0.25f);
+		Assert.True(farmer.gameObject.activeSelf);
+		Assert.Equal("SOMEONE'S COMING!\nI'D BETTER LEAVE", text.speech.GetComponent<tk2dTextMesh>().text);
 	}
 }
