@@ -322,6 +322,7 @@ public class FarmRushTests : EngineTest
 			dog.AddComponent<Rigidbody2D>().gravityScale = 10;
 			control.dog = dog.AddComponent<Dog>();
 			LevelScene.Set(control, "_active", true);
+			Box(l, "hay", 20, LevelScene.FloorTop + 0.2f, 6, 0.4f, true).tag = "Crouch"; // the player crouches in it
 		});
 		foreach (Collider2D u in L.ui.GetComponentsInChildren<Collider2D>()) // the UI layer meets no character
 			foreach (Collider2D c in farmer.GetComponentsInChildren<Collider2D>()) Physics2D.IgnoreCollision(u, c);
@@ -338,6 +339,13 @@ public class FarmRushTests : EngineTest
 		Assert.Same(farmer.transform, L.enemyArrow.target);
 		Assert.True(farmer.chasing);
 		Assert.InRange(farmer.transform.position.x, L.kade.transform.position.x, L.cam.transform.position.x + 47);
+		Host.Run(4f);
+		Assert.False(L.player.caught); // he waits while the player crouches in the hay within 12 units
+		Assert.Equal(global::Farmer.FarmerState.Panting, farmer.farmerState);
+		Assert.InRange(farmer.transform.position.x - L.kade.transform.position.x, 1, 12);
+		Host.SetAxis("Horizontal", 1); // out of the hay he runs on
+		Host.Run(0.9f);
+		Host.SetAxis("Horizontal", 0);
 		Host.Run(4f);
 		Assert.True(L.player.caught);
 		Assert.Single(heard);
