@@ -202,6 +202,7 @@ public class Farmer : MonoBehaviour {
     void StopChasing() {
         CancelInvoke();
         gameOver = true;
+        waiting = false;
         arrow._active = false;
         if (!_active) {
             gameObject.SetActive(false);

@@ -306,8 +306,8 @@ public class FarmRushTests : EngineTest
 		return farmer;
 	}
 
-	[Fact]
-	public void TimeUpSendsTheFarmerWhoCatchesThePlayer()
+	[Theory, InlineData(false), InlineData(true)]
+	public void TimeUpSendsTheFarmerWhoWaitsByACrouchingPlayerThenCatchesHimUnlessTheLevelIsDone(bool finished)
 	{
 		Registry.language = "English";
 		Farmer farmer = null;
@@ -343,13 +343,14 @@ public class FarmRushTests : EngineTest
 		Assert.False(L.player.caught); // he waits while the player crouches in the hay within 12 units
 		Assert.Equal(global::Farmer.FarmerState.Panting, farmer.farmerState);
 		Assert.InRange(farmer.transform.position.x - L.kade.transform.position.x, 1, 12);
-		Host.SetAxis("Horizontal", 1); // out of the hay he runs on
+		if (finished) { L.player.finished = true; Messenger.Broadcast("PlayerFinishedLevel"); } // what an exit does
+		Host.SetAxis("Horizontal", 1); // out of the hay he runs on, unless the level is done
 		Host.Run(0.9f);
 		Host.SetAxis("Horizontal", 0);
 		Host.Run(4f);
-		Assert.True(L.player.caught);
-		Assert.Single(heard);
-		Assert.True(L.deathScreen.gameObject.activeSelf);
+		Assert.Equal(!finished, L.player.caught);
+		Assert.Equal(finished ? 0 : 1, heard.Count);
+		Assert.Equal(!finished, L.deathScreen.gameObject.activeSelf);
 	}
 
 	// The farmer's house, hidden off the level until a door calls Init: a floor, the spawn, the exit
