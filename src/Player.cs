@@ -1044,6 +1044,13 @@ public class Player : MonoBehaviour
 					justDashed = false;
 				}
 				
+				// A wall in front may be a ledge to hang from; checked after the ground, jump and dash
+				// steps so none of them undoes the hang, and before the push, which moveSpeed 0 stops
+				if (checkWall == true)
+				{
+					checkLedge();
+				}
+				
 				float forceX = 0f;
 				// The impulse is the gap between target and current horizontal speed, so repeated
 				// frames converge on moveSpeed instead of accelerating without bound; e.g. target
@@ -1062,6 +1069,11 @@ public class Player : MonoBehaviour
 			else
 			{
 				// Ledge climb
+				if (kadeState == KadeState.onLedge && Time.time > ledgeClimbTime)
+				{
+					climbLedge();
+				}
+				
 				if (climbingLedge == true)
 				{
 					switch (ledgeClimbStage)
@@ -1092,6 +1104,7 @@ public class Player : MonoBehaviour
 							{
 								climbingLedge = false;
 								ledgeClimbStage = "";
+								body.isKinematic = false;
 								canMove = true;
 								verticalSpeed = 0f;
 								doJump = false;
@@ -1372,6 +1385,9 @@ public class Player : MonoBehaviour
 				moveSpeed = 0f;
 				isMoving = false;
 				body.velocity = Vector2.zero;
+				// Held still while hanging and climbing, as gravity would pull the player off; the
+				// climb's end frees the body, and a drop does through its hurt jump (ApplyJump)
+				body.isKinematic = true;
 			}
 		}
 		

@@ -163,6 +163,33 @@ public class LevelTests : EngineTest
 		Assert.False(L.player.isDashing);
 	}
 
+	// Job 2: a step whose lip is on Platform (checkLedge's probe), its wall a tile (CheckWall's); the floor
+	// tile before it is empty and a Platform floor takes its place, as checkLedge wants layer 0 empty there.
+	[Fact]
+	public void RunningAtALedgeHangsThenClimbsOnTop()
+	{
+		var L = Started(l =>
+		{
+			l.tiles.SetTile(10, 3, 0, 0); l.tiles.SetTile(9, 2, 0, -1); l.tiles.Build();
+			Thing(l, "floor", "Untagged", 25.2f, 6, 2.4f, 2.4f, false).layer = LayerMask.NameToLayer("Platform");
+			Thing(l, "lip", "Untagged", 27.6f, 10.2f, 2.4f, 1.2f, false).layer = LayerMask.NameToLayer("Platform");
+		});
+		Host.SetAxis("Horizontal", 1);
+		Host.Run(0.3f);
+		Host.SetAxis("Horizontal", 0);
+		Assert.Equal(Player.KadeState.onLedge, L.player.kadeState);
+		Assert.Equal(new Vector2(25.1f, 9.6f), (Vector2)L.kade.transform.position);
+		Assert.True(L.anim.IsPlaying("ledgeHang"));
+		Host.Run(0.3f);
+		Assert.Equal(Player.KadeState.ClimbingLedge, L.player.kadeState);
+		Host.Run(0.3f);
+		Assert.Equal(Player.KadeState.Idle, L.player.kadeState);
+		Assert.Equal(new Vector2(27.1f, 12.8f), (Vector2)L.kade.transform.position);
+		Host.Run(0.5f);
+		Assert.Equal(12.8f, L.kade.transform.position.y, 2);
+		Assert.False(L.body.isKinematic);
+	}
+
 	// Job 3
 	[Fact]
 	public void JumpsFromTheGroundOnly()
