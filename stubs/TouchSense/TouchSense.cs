@@ -5,13 +5,11 @@ public class TouchSense
 
 	public int LastEffect { get; private set; } = -1;
 	public bool Playing { get; private set; }
-	public int PlayCount { get; private set; }
 
 	public void playBuiltinEffect(int effectId)
 	{
 		LastEffect = effectId;
 		Playing = true;
-		PlayCount++;
 	}
 
 	public void stopPlayingBuiltinEffect() => Playing = false;
