@@ -252,7 +252,6 @@ namespace UnityEngine
 				}
 			if (position.HasValue) copy.transform.position = position.Value;
 			if (rotation.HasValue) copy.transform.rotation = rotation.Value;
-			copy.wasActive = false;
 			foreach (GameObject o in map.Values.OfType<GameObject>()) o.wasActive = false;
 			RefreshActivation(copy);
 			return original is Component ? map[original] : copy;

@@ -22,13 +22,13 @@ namespace UnityEngine
 		// A prefab is an asset: it leaves the world, and Instantiate makes live copies of it.
 		public static void RegisterPrefab(string name, GameObject prefab)
 		{
-			foreach (Transform t in prefab.GetComponentsInChildrenAll()) Engine.objects.Remove(t.gameObject);
+			foreach (Transform t in prefab.SelfAndDescendants()) Engine.objects.Remove(t.gameObject);
 			prefab.activeSelfState = true;
 			Resources.prefabs[name] = prefab;
 		}
 
-		static IEnumerable<Transform> GetComponentsInChildrenAll(this GameObject go) =>
-			new[] { go.transform }.Concat(go.transform.children.SelectMany(c => c.gameObject.GetComponentsInChildrenAll()));
+		static IEnumerable<Transform> SelfAndDescendants(this GameObject go) =>
+			new[] { go.transform }.Concat(go.transform.children.SelectMany(c => c.gameObject.SelfAndDescendants()));
 
 		public static void LoadLevel(int index) => Engine.LoadLevelNow(index);
 
