@@ -7,7 +7,6 @@ public class Dog : MonoBehaviour {
 	private Transform playerTransform;
 	private float runSpeed = 18f;
 	private bool chasing;
-	private bool stunned;
 
 	void Awake () {
 		body = GetComponent<Rigidbody2D>();
@@ -20,23 +19,10 @@ public class Dog : MonoBehaviour {
 	}
 
 	void FixedUpdate () {
-		if (chasing && !stunned) {
+		if (chasing) {
 			// Within half a unit of the player the rounded offset is 0 and the dog stops.
 			int moveDir = Mathf.Clamp(Mathf.RoundToInt(playerTransform.position.x - transform.position.x), -1, 1);
 			body.velocity = new Vector2(moveDir * runSpeed, body.velocity.y);
 		}
-	}
-
-	void OnTriggerEnter2D (Collider2D other) {
-		// A firecracker stops the dog for a second.
-		if (other.CompareTag("Firecracker")) {
-			stunned = true;
-			body.velocity = Vector2.zero;
-			Invoke("Recover", 1f);
-		}
-	}
-
-	void Recover () {
-		stunned = false;
 	}
 }
