@@ -34,7 +34,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string method;
 		internal float resumeTime;
 		internal bool endOfFrame;
 		internal Coroutine waitFor;
@@ -145,9 +144,9 @@ namespace UnityEngine
 			invokes.Add(new Invocation { owner = owner, method = method, due = Time.time + time, repeat = repeat });
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method = null)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			var c = new Coroutine { owner = owner, routine = routine, method = method };
+			var c = new Coroutine { owner = owner, routine = routine };
 			coroutines.Add(c);
 			Advance(c);
 			return c;

@@ -84,7 +84,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
-		public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
 		public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() => transform.GetComponentsInChildren<T>();
 
@@ -117,7 +116,6 @@ namespace UnityEngine
 		public bool CompareTag(string t) => gameObject.tag == t;
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
-		public Component GetComponent(string type) => gameObject.GetComponent(type);
 		public T GetComponentInChildren<T>() => transform.FindInChildren<T>().FirstOrDefault();
 		public T[] GetComponentsInChildren<T>() => transform.FindInChildren<T>().ToArray();
 
@@ -258,10 +256,8 @@ namespace UnityEngine
 		public bool IsInvoking(string method) => Engine.invokes.Any(i => i.owner == this && i.method == method);
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-		public Coroutine StartCoroutine(string method) => Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, method), method);
-		public void StopCoroutine(Coroutine routine) => Engine.coroutines.Remove(routine);
+		public Coroutine StartCoroutine(string method) => Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, method));
 		public void StopCoroutine(IEnumerator routine) => Engine.coroutines.RemoveAll(c => c.routine == routine);
-		public void StopCoroutine(string method) => Engine.coroutines.RemoveAll(c => c.owner == this && c.method == method);
 		public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
 	}
 

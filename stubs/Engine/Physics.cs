@@ -167,7 +167,6 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider;
-		public Vector2 point;
 		public Transform transform => collider?.transform;
 		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 	}
@@ -298,7 +297,7 @@ namespace UnityEngine
 				if (SegmentHits(start, end, c.bounds, out float t) && t < bestT)
 				{
 					bestT = t;
-					best = new RaycastHit2D { collider = c, point = start + (end - start) * t };
+					best = new RaycastHit2D { collider = c };
 				}
 			}
 			return best;

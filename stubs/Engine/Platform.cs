@@ -1,6 +1,6 @@
 // Stand-in for the engine's platform side: application, screen, input, resources, logging,
-// audio (silent), cameras and renderers (nothing is drawn), Android calls (recorded) and the web
-// request for files.
+// audio (silent), cameras and renderers (nothing is drawn), Android calls (recorded), the web
+// request for files and the multiplayer host (loopback only).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,7 +53,6 @@ namespace UnityEngine
 	{
 		internal static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
 		public static Object Load(string path) => prefabs.TryGetValue(path, out Object o) ? o : null;
-		public static T Load<T>(string path) where T : Object => Load(path) as T;
 	}
 
 	public enum KeyCode { None, Escape }
