@@ -87,7 +87,7 @@ public class InGamePauseMenu : MonoBehaviour {
 
 		btOptions.OnDown += ShowOptions;
 		btQuit.OnDown += ShowQuit;
-		btResume.OnDown += ResumeGame;
+		btResume.OnDown += PauseMenu.Instance.ResumeGame;
 		btRetry.OnDown += RetryLevel;
 	}
 
@@ -99,7 +99,7 @@ public class InGamePauseMenu : MonoBehaviour {
 	void OnDisable () {
 		btOptions.OnDown -= ShowOptions;
 		btQuit.OnDown -= ShowQuit;
-		btResume.OnDown -= ResumeGame;
+		btResume.OnDown -= PauseMenu.Instance.ResumeGame;
 		btRetry.OnDown -= RetryLevel;
 	}
 
@@ -127,10 +127,6 @@ public class InGamePauseMenu : MonoBehaviour {
 		timeText.text = mins.ToString() + ":" + secs.ToString("00");
 		
 
-	}
-
-	void ResumeGame() {
-		PauseMenu.Instance.ResumeGame();
 	}
 
 	void RetryLevel() {

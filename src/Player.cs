@@ -1045,7 +1045,7 @@ public class Player : MonoBehaviour
 				}
 				
 				// A wall in front may be a ledge to hang from; checked after the ground, jump and dash
-				// steps so none of them undoes the hang, and before the push, which moveSpeed 0 stops
+				// steps so none of them undoes the hang, and before the push, which moveSpeed 0 stops.
 				if (checkWall == true)
 				{
 					checkLedge();
@@ -1386,7 +1386,7 @@ public class Player : MonoBehaviour
 				isMoving = false;
 				body.velocity = Vector2.zero;
 				// Held still while hanging and climbing, as gravity would pull the player off; the
-				// climb's end frees the body, and a drop does through its hurt jump (ApplyJump)
+				// climb's end frees the body, and a hit's drop frees it through the hurt jump (ApplyJump).
 				body.isKinematic = true;
 			}
 		}
