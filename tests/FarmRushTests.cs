@@ -1,7 +1,7 @@
 using System.Linq;
 using UnityEngine;
 
-// Issue 8: the farm rush level, the shop's tally, the generated farm, the farmer's chase and his house.
+// The farm rush level, the shop's tally, the generated farm, the farmer's chase and his house.
 public class FarmRushTests : EngineTest
 {
 	LevelScene L;

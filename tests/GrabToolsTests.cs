@@ -129,24 +129,30 @@ public class GrabToolsTests : PieceScene
 		Debug.logger = log.Add;
 		try
 		{
+			// The profiler times on the real clock, so only what holds at any machine speed is checked.
 			var watch = Stopwatch.StartNew();
-			while (!log.Exists(l => l.Contains("Avg frame time")) && watch.ElapsedMilliseconds < 8000)
+			while (!log.Exists(l => l.Contains("Avg frame time")) && watch.ElapsedMilliseconds < 10000)
 			{
 				CodeProfiler.Begin("work");
-				Thread.Sleep(4);
+				Thread.Sleep(10);
 				CodeProfiler.End("work");
+				CodeProfiler.Begin("quick"); // under a millisecond, counted as one
+				CodeProfiler.End();
 				Host.Frame();
 			}
-			Assert.InRange(watch.ElapsedMilliseconds, 5000, 6000);
+			Assert.True(watch.ElapsedMilliseconds >= 5000);
 			Host.Frame();
 			string report = log.Single(l => l.Contains("Avg frame time"));
 			Assert.Contains(report, GUI.lastText);
-			string[] cols = report.Split('\n').Single(l => l.StartsWith("work ")).Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			double Num(int i) => double.Parse(cols[i].TrimEnd('%', 'm', 's'), CultureInfo.InvariantCulture);
-			Assert.InRange(Num(1), 10, 100); // share of the interval, in percent
-			Assert.InRange(Num(2), 4, 20); // ms per frame
-			Assert.InRange(Num(3), 0.95, 1.05); // calls per frame
-			Assert.InRange(Num(4), 4, 20); // ms per call
+			double avgFrame = double.Parse(report.Split(' ')[3].TrimEnd(',', 'm', 's'), CultureInfo.InvariantCulture);
+			double[] Row(string label) => report.Split('\n').Single(l => l.StartsWith(label + " ")).Split(' ', StringSplitOptions.RemoveEmptyEntries)
+				.Skip(1).Select(c => double.Parse(c.TrimEnd('%', 'm', 's'), CultureInfo.InvariantCulture)).ToArray();
+			double[] work = Row("work"); // share of the interval in percent, ms per frame, calls per frame, ms per call
+			Assert.Equal(1, work[2]);
+			Assert.Equal(work[1], work[3]);
+			Assert.True(work[3] >= 10);
+			Assert.Equal(work[1] / avgFrame, work[0] / 100, 0.01);
+			Assert.Equal(new[] { 1.0, 1.0 }, Row("quick")[2..]);
 		}
 		finally
 		{

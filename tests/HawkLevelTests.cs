@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Issue 9: the hawk level (FarmControlBoss) from the meeting to the credits, and the hawk itself.
+// The hawk level (FarmControlBoss) from the meeting to the credits, and the hawk itself.
 public class HawkLevelTests : EngineTest
 {
 	const float Floor = LevelScene.FloorTop;

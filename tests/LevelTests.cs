@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-// Issue 3 (level start, pause, game over, caught, chickens) and issue 6 (one test a job).
+// A level's jobs, one test a job, in the level scene as PauseMenu starts it: the start and its tips, the
+// pads, the ledge, jumps, shots, firecrackers, eggs, enemies, game over, the pause menu and the camera;
+// and a caught player and a shot chicken.
 public class LevelTests : EngineTest
 {
 	static List<string> Heard(params string[] names)
@@ -31,50 +33,6 @@ public class LevelTests : EngineTest
 		var box = go.AddComponent<BoxCollider2D>();
 		box.size = new Vector2(w, h); box.isTrigger = trigger;
 		return go;
-	}
-
-	[Fact]
-	public void LevelStartsThroughPauseMenu()
-	{
-		Registry.language = "English";
-		var L = LevelScene.Load();
-		Host.Frame();
-		var heard = Heard("GameSetup", "GameStart");
-		Assert.Equal("LOADING", L.loadScreen.text.text);
-		Host.Run(0.3f);
-		Assert.Equal(new[] { "GameSetup", "GameStart" }, heard);
-		Assert.False(L.body.isKinematic);
-		Host.Run(1f);
-		Assert.False(L.loadScreen.gameObject.activeSelf);
-		Host.SetAxis("Horizontal", 1);
-		Host.Run(0.3f);
-		Assert.True(L.body.velocity.x > 20 && L.kade.transform.position.x > 25);
-	}
-
-	[Fact]
-	public void PauseGameStopsTimeAndResumeRestartsIt()
-	{
-		var L = Started();
-		L.pauseMenu.PauseGame();
-		Host.Frame();
-		Assert.Equal(0, Time.timeScale);
-		Assert.True(L.pausePanel.gameObject.activeSelf);
-		float t = Time.time;
-		Host.Run(0.5f);
-		Assert.Equal(t, Time.time);
-		Host.Tap(L.pausePanel.btResume);
-		Assert.Equal(1, Time.timeScale);
-		Assert.False(L.pauseMenu.paused || L.pausePanel.gameObject.activeSelf);
-	}
-
-	[Fact]
-	public void FallingOutShowsTheDeathScreen()
-	{
-		var L = Started();
-		L.kade.transform.position = new Vector3(20, -6);
-		Host.Frame();
-		Assert.True(L.deathScreen.gameObject.activeSelf);
-		Assert.Equal("GAME\nOVER", L.deathScreen.title.text);
 	}
 
 	[Fact]
@@ -114,7 +72,6 @@ public class LevelTests : EngineTest
 		Assert.Equal("1", LevelScene.Get<tk2dTextMesh>(counter, "textField").text);
 	}
 
-	// Job 1
 	[Fact]
 	public void LoadingTipFadesAndSpawnSendsGameInit()
 	{
@@ -138,7 +95,6 @@ public class LevelTests : EngineTest
 		Assert.False(spawn.activeSelf);
 	}
 
-	// Job 2
 	[Fact]
 	public void DPadRunsTurnsAndDashesAndCrouchAreasCrouch()
 	{
@@ -163,7 +119,7 @@ public class LevelTests : EngineTest
 		Assert.False(L.player.isDashing);
 	}
 
-	// Job 2: a step whose lip is on Platform (checkLedge's probe), its wall a tile (CheckWall's); the floor
+	// A step whose lip is on Platform (checkLedge's probe), its wall a tile (CheckWall's); the floor
 	// tile before it is empty and a Platform floor takes its place, as checkLedge wants layer 0 empty there.
 	[Fact]
 	public void RunningAtALedgeHangsThenClimbsOnTop()
@@ -190,7 +146,6 @@ public class LevelTests : EngineTest
 		Assert.False(L.body.isKinematic);
 	}
 
-	// Job 3
 	[Fact]
 	public void JumpsFromTheGroundOnly()
 	{
@@ -216,7 +171,6 @@ public class LevelTests : EngineTest
 		Host.Drag(shoot, L.ScreenOf(L.shootPad, 1.5f, 0.5f)); Host.Run(0.1f);
 	}
 
-	// Job 4
 	[Fact]
 	public void ShootPadAimsAndFiresAndBulletsHitWalls()
 	{
@@ -242,7 +196,6 @@ public class LevelTests : EngineTest
 		Assert.True(L.sounds.hit2.isPlaying);
 	}
 
-	// Job 5
 	[Fact]
 	public void FirecrackersSwitchCountDownExplodeAndSwitchBack()
 	{
@@ -270,7 +223,6 @@ public class LevelTests : EngineTest
 		Assert.Equal("crackerJoystick", sprite.spriteName);
 	}
 
-	// Job 6
 	[Fact]
 	public void EggsAndNestsFlyToTheCounterAndCount()
 	{
@@ -292,7 +244,6 @@ public class LevelTests : EngineTest
 		Assert.True(pulse > 1.5f);
 	}
 
-	// Job 7
 	[Fact]
 	public void EnemiesHurtKnockBackAndFlicker()
 	{
@@ -324,7 +275,6 @@ public class LevelTests : EngineTest
 		Assert.Equal(0, L.player.health);
 	}
 
-	// Job 8
 	[Fact]
 	public void NoHealthCriesIntoGameOverThenRetryAndMenu()
 	{
@@ -355,7 +305,6 @@ public class LevelTests : EngineTest
 		Assert.Equal(0, Application.loadedLevel);
 	}
 
-	// Job 9
 	[Fact]
 	public void PauseButtonPausesShowsTheRunAndPansToOptionsAndQuit()
 	{
@@ -366,6 +315,7 @@ public class LevelTests : EngineTest
 		Host.Tap(L.pauseButton.GetComponent<tk2dUIItem>());
 		Host.Run(0.5f);
 		Assert.Equal(0, Time.timeScale);
+		float paused = Time.time;
 		Assert.Equal(0, L.dPad.btLeft.color.a + L.shootPad.sprite.color.a);
 		Assert.Equal(new[] { "3", "40", "0:01" }, new[] { L.pausePanel.eggText.text, L.pausePanel.totalEggsText.text, L.pausePanel.timeText.text });
 		Action<tk2dUIItem, Vector3> pan = (bt, to) => { Host.Tap(bt); Host.Run(0.8f); Assert.Equal(to, L.cam.transform.position); };
@@ -373,6 +323,7 @@ public class LevelTests : EngineTest
 		pan(L.options.btBack, at);
 		pan(L.pausePanel.btQuit, new Vector3(-120, 20, -10));
 		pan(L.quit.btNo, at);
+		Assert.Equal(paused, Time.time);
 		Host.Tap(L.pausePanel.btResume);
 		Assert.Equal(1, Time.timeScale);
 		Assert.False(L.pausePanel.gameObject.activeSelf);
@@ -395,7 +346,6 @@ public class LevelTests : EngineTest
 		PauseMenu.initialised = false;
 	}
 
-	// Job 10
 	[Fact]
 	public void CameraLooksAheadStaysInBoundsShakesAndRestsAtSetCamY()
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Issue 7: the tutorial level (story, hints, eggs and weapons, the rooster and the chase, the shop).
+// The tutorial level (story, hints, eggs and weapons, the rooster and the chase, the shop).
 public class TutorialTests : EngineTest
 {
 	LevelScene L;
