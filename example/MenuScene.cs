@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Networking;
 
 public static class MenuScene
 {
@@ -29,6 +30,8 @@ public static class MenuScene
 		helper.AddComponent<MessengerHelper>();
 		var ui = Root("tk2dUIManager");
 		ui.AddComponent<tk2dUIManager>();
+		var network = Root("NetworkManager");
+		network.AddComponent<NetworkManager>();
 
 		// Pages: main, levels, options in swipe order; reset below main, the exit dialog above it;
 		// the credits ride left of main.
@@ -117,6 +120,11 @@ public static class MenuScene
 		var levelsBack = Button("levelsBack", levels.transform, -20, 12, "");
 		levelsBack.gameObject.AddComponent<pagePicker>().page = main;
 		screen.btBackText = Label(levelsBack);
+		// The multiplayer page: host a local game, or join the one hosted on this device.
+		var multiplayer = Obj("multiplayerPage", levels.transform, 0, -9);
+		foreach (var picker in new[] { tutorial, mm.btFarm, mm.btBoss }) picker.multiplayerPage = multiplayer;
+		Button("host", multiplayer.transform, -6, 0, "HOST").gameObject.AddComponent<StartMultiplayer>().hostGame = true;
+		Button("join", multiplayer.transform, 6, 0, "JOIN").gameObject.AddComponent<StartMultiplayer>();
 
 		// Options page: volume sliders with mutes and back, the language buttons.
 		var volume = options.AddComponent<VolumeSlider>();
@@ -150,21 +158,37 @@ public static class MenuScene
 		exit.btYes.gameObject.AddComponent<QuitGame>();
 		exit.btNo = Button("exitNo", dialog.transform, 6, -4, "");
 
-		// Credits: the logo, the dog, the bike's spawn and the bike.
+		// Credits: the logo, the dog, the bike's spawn (hidden when the ride starts), the ground and
+		// the bike. The bike rides left: the switch at 50 arms the camera clamp at 40 (the bike goes
+		// behind) and the turn at 30, which sends it back right.
 		mm.creditsLogo = Obj("creditsLogo", menu.transform, 0, 0, false);
 		mm.creditsLogo.AddComponent<tk2dSprite>();
 		mm.dog = Obj("dog", menu.transform, 50, 20);
 		mm.bikeSpawn = Obj("bikeSpawn", menu.transform, 60, 20).transform;
+		mm.bikeSpawn.gameObject.AddComponent<OnRide>();
+		Obj("rideGround", menu.transform, 60, 19).AddComponent<BoxCollider2D>().size = new Vector2(200, 1);
 		var bike = Obj("rideBike", menu.transform, 60, 20);
 		bike.tag = "Player";
 		bike.AddComponent<Rigidbody2D>();
 		bike.AddComponent<BoxCollider2D>();
 		bike.AddComponent<Renderer>();
 		bike.AddComponent<tk2dSprite>();
-		bike.AddComponent<KadeBike>().bikeTransform = mm.bikeSpawn;
+		var kade = bike.AddComponent<KadeBike>();
+		kade.bikeTransform = mm.bikeSpawn;
 		mm.kadeBike = bike.transform;
+		var clamp = Trigger<ClampCamera>("clampCamera", menu.transform, 40, false);
+		clamp.cam = cam;
+		clamp.kadeBike = kade;
+		clamp.min = true;
+		var turn = Trigger<TurnBike>("turnBike", menu.transform, 30, false);
+		turn.clampCamera = clamp;
+		turn.kadeBike = kade;
+		turn.setDir = 1;
+		var layer = Trigger<SetDefaultLayer>("setDefaultLayer", menu.transform, 50);
+		layer.kadeBike = kade;
+		layer.detectors = new[] { clamp.gameObject, turn.gameObject };
 
-		foreach (var root in new[] { registry, sounds.gameObject, helper, ui, camObj, menu }) root.SetActive(true);
+		foreach (var root in new[] { registry, sounds.gameObject, helper, ui, network, camObj, menu }) root.SetActive(true);
 	}
 
 	// The texts on screen: active text meshes in the camera's view ("(dim)" when faded).
@@ -209,6 +233,14 @@ public static class MenuScene
 		go.transform.localPosition = new Vector3(x, y, 0);
 		if (!active) go.SetActive(false);
 		return go;
+	}
+
+	// A trigger box on the ride's line, with the script it runs.
+	static T Trigger<T>(string name, Transform parent, float x, bool active = true) where T : Component
+	{
+		var go = Obj(name, parent, x, 20, active);
+		go.AddComponent<BoxCollider2D>().isTrigger = true;
+		return go.AddComponent<T>();
 	}
 
 	static tk2dTextMesh Text(string name, Transform parent, float x, float y, string text = "")

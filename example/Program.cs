@@ -5,10 +5,11 @@ using System;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Networking;
 
 static class Program
 {
-	static int urlsShown;
+	static int urlsShown, networkShown;
 
 	static void Main()
 	{
@@ -42,5 +43,6 @@ static class Program
 		Console.WriteLine("  texts:   " + string.Join(" | ", MenuScene.Texts()));
 		Console.WriteLine("  buttons: " + string.Join(", ", MenuScene.Buttons()));
 		for (; urlsShown < Application.openedUrls.Count; urlsShown++) Console.WriteLine("  host: open " + Application.openedUrls[urlsShown]);
+		for (; networkShown < NetworkManager.events.Count; networkShown++) Console.WriteLine("  host: network: " + NetworkManager.events[networkShown]);
 	}
 }

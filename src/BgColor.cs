@@ -11,8 +11,9 @@ public class BgColor : MonoBehaviour {
     void Awake() {
         sprite = GetComponent<tk2dSlicedSprite>();
         sunset = GameObject.Find("tk2dCamera").GetComponent<Sunset>();
+    }
 
-        // Subscribed in Awake so it is ready before any Setup message sent from Start.
+    void Start() {
         Messenger.AddListener("Setup", Setup);
     }
     

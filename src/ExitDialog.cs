@@ -3,7 +3,7 @@ using UnityEngine;
 public class ExitDialog : MonoBehaviour {
 
 	/// <summary>
-	/// Hides Component.transform; it is cached in Awake after Setup and used in LateUpdate.
+	/// Hides Component.transform; it is cached in Awake and used in LateUpdate.
 	/// </summary>
 	private Transform transform, cam;
 	public MainMenu menu;
@@ -25,9 +25,12 @@ public class ExitDialog : MonoBehaviour {
 		cam = GameObject.Find("tk2dCamera").transform;
 		btYesText = btYes.GetComponentInChildren<tk2dTextMesh>();
 		btNoText = btNo.GetComponentInChildren<tk2dTextMesh>();
+		transform = GetComponent<Transform>();
+	}
+
+	private void Start () {
 		// Sets the text now and again on each Setup message, so a new language shows up.
 		Setup();
-		transform = GetComponent<Transform>();
 		Messenger.AddListener("Setup", Setup);
 	}
 
@@ -53,6 +56,7 @@ public class ExitDialog : MonoBehaviour {
 
 	private void Cancel () {
 		menu.ShowMainWindow();
+		gameObject.SetActive(false);
 	}
 
 	/// <summary>

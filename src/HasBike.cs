@@ -7,7 +7,6 @@ public class HasBike : MonoBehaviour {
 	private tk2dSprite sprite;
 
 	private void Awake () {
-		Messenger.AddListener("Setup", Activate);
 		// Without the bike the sprite is hidden and switched off; it only listens for the reset
 		// when the bike is owned.
 		hasBike = PreviewLabs.PlayerPrefs.GetBool("HasBike", false);
@@ -15,7 +14,12 @@ public class HasBike : MonoBehaviour {
 		if(!hasBike) {
 			sprite.color = Color.clear;
 			gameObject.SetActive(false);
-		} else {
+		}
+	}
+
+	private void Start () {
+		Messenger.AddListener("Setup", Activate);
+		if(hasBike) {
 			Messenger.AddListener("ResetPlayerPrefs", Reset);
 		}
 	}

@@ -91,7 +91,7 @@ public class MainMenu : MonoBehaviour
 			}
 			else
 			{
-					language = PreviewLabs.PlayerPrefs.GetString("Language");
+					language = PreviewLabs.PlayerPrefs.GetString("Language", "English");
 			}
 			
 			Registry.language = language;
@@ -424,7 +424,7 @@ public class MainMenu : MonoBehaviour
 	/// </summary>
 	public void Swipe(string dir)
 	{
-		if (init) 
+		if (init && !showCredits) 
 		{
 			if(dir == "right")
 			{

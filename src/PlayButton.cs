@@ -12,14 +12,18 @@ public class PlayButton : MonoBehaviour
 	{
 		button = GetComponent<tk2dUIItem>();
 		textMesh = GetComponentInChildren<tk2dTextMesh>();
-		Messenger.AddListener("Init", Init);
 	}
 	
 	// Use this for initialization
 	void Start ()
 	{
+		Messenger.AddListener("Init", Init);
 		Messenger.AddListener("Setup", Setup);
 		Setup();
+		if (MainMenu.init)
+		{
+			Init();
+		}
 	}
 
 	/// <summary>

@@ -42,8 +42,7 @@ public class VolumeSlider : MonoBehaviour {
     }
 
     void Start() {
-        // Subscribed in Start, unlike BgColor's Awake, so a Setup message sent before then is
-        // missed.
+        // Subscribed in Start, so a Setup message sent before then is missed.
         Messenger.AddListener("Setup", Setup);
     }
 

@@ -6,8 +6,8 @@ public class btOptionsLanguage : MonoBehaviour {
 
 	void Start () {
 		textMesh = GetComponentInChildren<tk2dTextMesh>();
-		// The text changes only after a "Setup" broadcast.
 		Messenger.AddListener("Setup", new Callback(Setup));
+		Setup();
 
 	}
 	

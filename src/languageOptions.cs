@@ -20,8 +20,7 @@ public class languageOptions : MonoBehaviour {
 		btFrench.OnDownUIItem -= ChangeLanguage;
 	}
 
-	void Awake(){
-		// Registered in Awake, so the title updates even while the panel is disabled.
+	void Start(){
 		Messenger.AddListener("Setup", new Callback(Setup));
 	}
 

@@ -15,8 +15,12 @@ public class pagePicker : MonoBehaviour
 	
 	void Start()
 	{
-		// Enables the button when Init is broadcast.
+		// Enables the button when Init is broadcast, or at once when MainMenu.init is already set.
 		Messenger.AddListener("Init", Init);
+		if (MainMenu.init)
+		{
+			Init();
+		}
 	}
 	
 	void Init()

@@ -359,11 +359,13 @@ public class LevelTests : EngineTest
 	[Fact]
 	public void PauseButtonPausesShowsTheRunAndPansToOptionsAndQuit()
 	{
-		var L = Started();
+		tk2dSlicedSprite bg = null;
+		var L = Started(l => { l.cam.AddComponent<Sunset>(); bg = l.Add<tk2dSlicedSprite>("bg"); bg.gameObject.AddComponent<BgColor>(); });
 		L.registry.eggs = 3; PreviewLabs.PlayerPrefs.SetInt("Eggs", 40);
 		L.timer.Init(); Host.Run(1.2f);
 		Vector3 at = L.cam.transform.position;
 		Host.Tap(L.pauseButton.GetComponent<tk2dUIItem>());
+		Assert.Equal(L.cam.GetComponent<Camera>().backgroundColor, bg.color);
 		Host.Run(0.5f);
 		Assert.Equal(0, Time.timeScale);
 		Assert.Equal(0, L.dPad.btLeft.color.a + L.shootPad.sprite.color.a);

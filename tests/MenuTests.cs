@@ -66,6 +66,14 @@ public class MenuTests : EngineTest
 		Assert.Null(Find("languageScreen"));
 		Assert.Equal("JOUER", Text("playLabel"));
 		Assert.Contains("play", MenuScene.Buttons());
+
+		// A first launch closed on the language screen saved no language: English.
+		Prefs.DeleteAll();
+		Prefs.Flush();
+		Launch();
+		Launch();
+		Host.Run(3);
+		Assert.Equal("PLAY", Text("playLabel"));
 	}
 
 	[Fact]
@@ -113,7 +121,14 @@ public class MenuTests : EngineTest
 		Assert.Equal("QUIT GAME?", Text("exitTitle"));
 		Tap("exitNo");
 		Assert.Equal("main", Target.name);
+		Key("escape");
+		Assert.Equal("exitDialog", Target.name);
+		Tap("exitNo");
+		Tap("play");
+		Key("escape");
+		Assert.Equal("main", Target.name);
 		Assert.False(Application.quitRequested);
+		Key("escape");
 		Host.Tap(Find("exitYes").GetComponent<tk2dUIItem>());
 		Assert.True(Application.quitRequested);
 	}
@@ -192,6 +207,10 @@ public class MenuTests : EngineTest
 		Prefs.SetBool("HasBike", true);
 		Prefs.SetBool("Level2Unlocked", true);
 		Launch("French");
+		Host.LoadLevel(0);
+		Host.Frame();
+		Assert.Equal(new[] { "play", "options", "reset", "links" }, MenuScene.Buttons());
+		Assert.Equal(new[] { "JOUER", "REGLAGES", "RAZ JEU" }, new[] { "playLabel", "optionsLabel", "resetLabel" }.Select(Text));
 		Assert.Equal(new[] { 1f, 1f, 0f, 1f }, new[] { "egg1", "egg2", "egg3", "bike" }.Select(Alpha));
 		Assert.Equal("25", Text("count"));
 		Tap("reset");
@@ -261,17 +280,6 @@ public class MenuTests : EngineTest
 		Assert.StartsWith("https://play.google.com/store/apps/details?id=", Application.openedUrls[3]);
 	}
 
-	static GameObject Trigger<T>(float x, System.Action<T> set) where T : MonoBehaviour
-	{
-		var go = new GameObject(typeof(T).Name);
-		go.SetActive(false);
-		go.transform.position = new Vector3(x, 20, 0);
-		go.AddComponent<BoxCollider2D>().isTrigger = true;
-		set(go.AddComponent<T>());
-		go.SetActive(true);
-		return go;
-	}
-
 	[Fact]
 	public void CreditsRideEndsOnTheCreditsPage()
 	{
@@ -279,18 +287,9 @@ public class MenuTests : EngineTest
 		Registry.showCredits = true;
 		Host.LoadLevel(0);
 		Host.Frame();
-		var bike = Find("rideBike").GetComponent<KadeBike>();
+		var bike = Find("rideBike");
 		var cam = Find("tk2dCamera").GetComponent<MainMenuCamera>();
-		var ground = new GameObject("ground");
-		ground.transform.position = new Vector3(60, 19, 0);
-		ground.AddComponent<BoxCollider2D>().size = new Vector2(200, 1);
-		var onRide = new GameObject("onRide");
-		onRide.AddComponent<OnRide>();
-		var detector = new GameObject("detector");
-		detector.SetActive(false);
-		var clamp = Trigger<ClampCamera>(40, c => { c.cam = cam; c.kadeBike = bike; c.min = true; });
-		Trigger<TurnBike>(30, t => { t.kadeBike = bike; t.clampCamera = clamp.GetComponent<ClampCamera>(); t.setDir = 1; });
-		Trigger<SetDefaultLayer>(50, s => { s.kadeBike = bike; s.detectors = new[] { detector }; });
+		void Swipe() { Host.Touch(new Vector2(480, 300), TouchPhase.Began); Host.Frame(); Host.Touch(new Vector2(380, 300), TouchPhase.Moved); Host.Frame(); }
 
 		Assert.Null(Find("main"));
 		Assert.Null(Find("credits"));
@@ -300,19 +299,20 @@ public class MenuTests : EngineTest
 		Assert.Equal(60, cam.transform.position.x, 2);
 		Assert.Equal(20, cam.transform.position.y, 2);
 		Assert.Null(Find("creditsLogo"));
-		Assert.True(onRide.activeSelf);
+		Assert.True(Find("bikeSpawn"));
 		Host.Run(0.3f);
-		Assert.False(onRide.activeSelf);
+		Assert.Null(Find("bikeSpawn"));
 		Host.Run(1.3f);
 		Assert.Equal(40, cam.minX);
 		Assert.Equal("BgElements", bike.GetComponent<Renderer>().sortingLayerName);
 		Host.Run(0.5f);
-		Assert.Null(Find("TurnBike"));
+		Assert.Null(Find("turnBike"));
 		Assert.Equal("Default", bike.GetComponent<Renderer>().sortingLayerName);
 		Assert.True(bike.GetComponent<Rigidbody2D>().velocity.x > 0);
 		Host.Run(1.5f);
-		Assert.True(detector.activeSelf);
+		Assert.Equal(20, bike.transform.position.y, 1);
 		Key("escape");
+		Swipe();
 		Assert.Equal("rideBike", Target.name);
 		Host.Run(1.8f);
 		Assert.True(Find("credits"));
@@ -321,9 +321,13 @@ public class MenuTests : EngineTest
 		Assert.Null(Find("credits"));
 		Assert.Equal("main", Target.name);
 		Assert.True(Find("bike") == null && Find("eggStack"));
-		Host.Touch(new Vector2(480, 300), TouchPhase.Began); Host.Frame();
-		Host.Touch(new Vector2(380, 300), TouchPhase.Moved); Host.Frame();
+		Host.Run(1);
+		Assert.Equal(new[] { "play", "options", "reset", "links" }, MenuScene.Buttons());
+		Swipe();
 		Assert.Equal("levels", Target.name);
+		Tap("options");
+		Tap("langFrench");
+		Assert.Equal(new[] { "JOUER", "REGLAGES", "RAZ JEU" }, new[] { "playLabel", "optionsLabel", "resetLabel" }.Select(Text));
 	}
 
 	[Fact]
@@ -334,26 +338,15 @@ public class MenuTests : EngineTest
 		free.Start();
 		int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
 		free.Stop();
-		var net = new GameObject("network");
-		net.AddComponent<NetworkManager>().networkPort = port;
-		tk2dUIItem Button(string name, bool host)
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			go.AddComponent<tk2dUIItem>();
-			go.AddComponent<StartMultiplayer>().hostGame = host;
-			go.SetActive(true);
-			return go.GetComponent<tk2dUIItem>();
-		}
-		var hostButton = Button("host", true);
-		var joinButton = Button("join", false);
-		Host.Tap(hostButton);
-		Assert.True(NetworkManager.singleton.isNetworkActive);
-		Host.Tap(hostButton);
-		Host.Tap(joinButton);
-		Assert.Equal("localhost", NetworkManager.singleton.networkAddress);
-		Assert.True(NetworkManager.singleton.isNetworkActive);
-		Host.Tap(joinButton);
-		Object.DestroyImmediate(net);
+		NetworkManager.singleton.networkPort = port;
+		Tap("play");
+		Tap("host");
+		Tap("host");
+		Assert.Equal($"host listening on 127.0.0.1:{port}", NetworkManager.events[0]);
+		int hosted = NetworkManager.events.Count;
+		Tap("join");
+		Tap("join");
+		Assert.Equal(new[] { $"client connected to localhost (127.0.0.1:{port})" }, NetworkManager.events.Skip(hosted));
+		Object.DestroyImmediate(NetworkManager.singleton.gameObject);
 	}
 }

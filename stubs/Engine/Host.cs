@@ -73,6 +73,7 @@ namespace UnityEngine
 			Application.quitRequested = false;
 			Application.openedUrls.Clear();
 			AndroidJavaObject.calls.Clear();
+			Networking.NetworkManager.events.Clear();
 		}
 
 		// Presses and releases a UI item over one frame each, as a finger tap does.

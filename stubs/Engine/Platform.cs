@@ -239,14 +239,16 @@ namespace UnityEngine.Networking
 	using System.Net.Sockets;
 
 	// Stand-in for the multiplayer host: a host listens on loopback and joins itself; a client connects.
+	// What the network did is recorded for the host to show.
 	public class NetworkManager : MonoBehaviour
 	{
 		public static NetworkManager singleton;
+		public static readonly List<string> events = new List<string>();
 		public string networkAddress = "localhost";
 		public int networkPort = 7777;
 		public bool isNetworkActive { get; private set; }
 		TcpListener listener;
-		TcpClient client;
+		readonly List<TcpClient> clients = new List<TcpClient>();
 
 		void Awake() { singleton = this; }
 
@@ -254,19 +256,25 @@ namespace UnityEngine.Networking
 		{
 			listener = new TcpListener(IPAddress.Loopback, networkPort);
 			listener.Start();
+			events.Add("host listening on " + listener.LocalEndpoint);
 			StartClient();
 		}
 
 		public void StartClient()
 		{
-			client = new TcpClient();
-			client.Connect(networkAddress, networkPort);
+			var client = new TcpClient();
+			clients.Add(client);
+			// As the engine's client, a refused connection is reported, not thrown.
+			try { client.Connect(networkAddress, networkPort); }
+			catch (SocketException e) { events.Add($"client could not connect to {networkAddress}:{networkPort} ({e.SocketErrorCode})"); return; }
 			isNetworkActive = client.Connected;
+			var host = (IPEndPoint)client.Client.RemoteEndPoint;
+			events.Add($"client connected to {networkAddress} ({host.Address.MapToIPv4()}:{host.Port})");
 		}
 
 		void OnDestroy()
 		{
-			client?.Close();
+			clients.ForEach(c => c.Close());
 			listener?.Stop();
 		}
 	}
