@@ -72,6 +72,7 @@ public class BulletCode : MonoBehaviour
         // Parks the shot off-screen and makes it kinematic so it can be fired again through shoot.
         transform.position = new Vector3(-10, 0, 0);
         rigidbody.isKinematic = true;
+        rigidbody.velocity = Vector2.zero;
     }
 
     void OnBecameInvisible()

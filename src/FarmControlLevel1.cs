@@ -584,6 +584,7 @@ public class FarmControlLevel1 : MonoBehaviour
 	
 	private void LevelEnd()
 	{
+		CancelInvoke();
 		Sounds.Instance.StopMusic(Sounds.Instance.theme);
 		PauseMenu.Instance.FadeIn(0.3f);
 		Invoke ("ShopSetup", 0.4f);

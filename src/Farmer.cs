@@ -328,7 +328,7 @@ public class Farmer : MonoBehaviour {
             if (shocked) {
                 verticalSpeed *= 0.5f;
             }
-            body.AddForce(new Vector2(0, verticalSpeed));
+            body.AddForce(new Vector2(0, verticalSpeed), ForceMode2D.Impulse);
             grounded = fullyGrounded = false;
             holeSize = 0f;
         }

@@ -115,6 +115,7 @@ public class Firecracker : MonoBehaviour {
 		blastAnimSprite.Play("explode");
 
 		isShooting = false;
+		body.velocity = Vector2.zero;
 
 		// Deactivating also stops FixedUpdate and trigger checks; the Invoke below still runs
 		// because it is scheduled on this component.

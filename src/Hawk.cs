@@ -478,7 +478,7 @@ private float moveSpeed = 17.0f;
             // The rounded signed x offset to the target gives the steering direction once it is
             // clamped to -1..1. An offset under half a unit rounds to 0.
             var xDistance = Mathf.RoundToInt(targetTransform.position.x - transform.position.x);
-            if (Time.time > lastSwoopTime && Mathf.Abs(xDistance) < 14 && !targetChicken.hidden)
+            if (Time.time > lastSwoopTime && Mathf.Abs(xDistance) < 14 && (targetTransform == playerTransform || !targetChicken.hidden))
             {
                 lastSwoopTime = Time.time + swoopPauseTime;
                 Swoop();

@@ -1117,7 +1117,7 @@ public class Player : MonoBehaviour
 			}
 			
 			// Facing?
-			if (kadeState == KadeState.Shooting)
+			if (kadeState == KadeState.Shooting && quickShoot == false)
 			{	
 				if (shootTouchPad.dir > 0)
 				{

@@ -57,7 +57,7 @@ public class Timer : MonoBehaviour {
 			
 			if(countDown) {
 				
-				currentCountdownTime = Mathf.RoundToInt(duration - currentTime);
+				currentCountdownTime = Mathf.Max(0, Mathf.RoundToInt(duration - currentTime));
 				// timeUp is never cleared in Init, so TimeUp fires at most once per component.
 				if(!timeUp && Time.timeSinceLevelLoad - initTime > duration) {
 					timeUp = true;

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows the live cracker count and swaps its sprite on each tap.
+/// Shows the live cracker count and swaps its sprite on each tap; at zero crackers it shows
+/// "crackerJoystick" and stops swapping.
 /// </summary>
 public class WeaponCount : MonoBehaviour
 {
@@ -56,6 +57,11 @@ public class WeaponCount : MonoBehaviour
   {
   count = Registry.Instance.crackers;
   countText.text = Registry.Instance.crackers.ToString();
+  if(count == 0)
+  {
+  button.OnDown -= ChangeColor;
+  sprite.SetSprite("crackerJoystick");
+  }
   }
 		
 	}

@@ -134,6 +134,7 @@ public class FarmRushTests : EngineTest
 		Host.SetAxis("Horizontal", -1);
 		Host.Run(1.2f);
 		Assert.True(L.player.finished && PauseMenu.Instance.finished);
+		Assert.Equal("0:00", L.timer.GetComponent<tk2dTextMesh>().text); // the countdown stops at zero
 		Host.Run(1f);
 		Assert.Equal("LevelEnd", heard.Last());
 		Host.Run(0.6f);
@@ -289,20 +290,23 @@ public class FarmRushTests : EngineTest
 	}
 
 	// The farmer as the scene holds him: parked and switched off by his Start until a chase sends him.
+	// His pivot sits half a unit above his feet: his wall and hole probes measure from his sprite's
+	// bounds (a one-unit box in the stand-in), so they look one unit above and below his feet.
 	static Farmer Farmer(LevelScene l, TextHolder th)
 	{
-		GameObject f = l.Add("farmer", 60, LevelScene.FloorTop + 2);
+		GameObject f = l.Add("farmer", 60, LevelScene.FloorTop + 0.5f);
 		f.tag = "Farmer"; f.layer = LayerMask.NameToLayer("Farmer");
 		f.AddComponent<Rigidbody2D>().gravityScale = 10;
-		f.AddComponent<BoxCollider2D>().size = new Vector2(2, 4);
-		l.Add("feet", 0, -1.2f, f).AddComponent<CircleCollider2D>().radius = 0.8f;
+		var box = f.AddComponent<BoxCollider2D>();
+		box.size = new Vector2(2, 4); box.offset = new Vector2(0, 1.5f);
+		l.Add("feet", 0, 0.3f, f).AddComponent<CircleCollider2D>().radius = 0.8f;
 		GameObject s = l.Add("sprite", 0, 0, f);
 		s.AddComponent<tk2dSprite>(); s.AddComponent<tk2dSpriteAnimator>(); s.AddComponent<MeshRenderer>();
 		var farmer = f.AddComponent<Farmer>();
 		farmer.textHolder = th;
-		farmer.leftCheck = l.Add("leftCheck", -0.8f, -2.05f, f).transform;
-		farmer.midCheck = l.Add("midCheck", 0, -2.05f, f).transform;
-		farmer.rightCheck = l.Add("rightCheck", 0.8f, -2.05f, f).transform;
+		farmer.leftCheck = l.Add("leftCheck", -0.8f, -0.55f, f).transform;
+		farmer.midCheck = l.Add("midCheck", 0, -0.55f, f).transform;
+		farmer.rightCheck = l.Add("rightCheck", 0.8f, -0.55f, f).transform;
 		return farmer;
 	}
 
@@ -323,6 +327,7 @@ public class FarmRushTests : EngineTest
 			control.dog = dog.AddComponent<Dog>();
 			LevelScene.Set(control, "_active", true);
 			Box(l, "hay", 20, LevelScene.FloorTop + 0.2f, 6, 0.4f, true).tag = "Crouch"; // the player crouches in it
+			l.tiles.SetTile(22, 3, 0, 0); l.tiles.SetTile(28, 2, 0, -1); l.tiles.Build(); // a one-tile wall, and a one-tile pit where he drops (x 71)
 		});
 		foreach (Collider2D u in L.ui.GetComponentsInChildren<Collider2D>()) // the UI layer meets no character
 			foreach (Collider2D c in farmer.GetComponentsInChildren<Collider2D>()) Physics2D.IgnoreCollision(u, c);

@@ -240,9 +240,20 @@ public class HawkLevelTests : EngineTest
 	{
 		hawkX = 125;
 		Fight(20);
+		// First the player waits on a ledge 11 right of and 10 below where the hawk comes on (110, 35):
+		// its first search picks him, and it swoops at him.
+		var ledge = new GameObject("ledge") { layer = LayerMask.NameToLayer("Ground") };
+		ledge.AddComponent<BoxCollider2D>().size = new Vector2(24, 2);
+		ledge.transform.position = new Vector3(112, 22);
+		Assert.True(RunUntil(() => boss.IsInvoking("StartHawk"), 2));
+		L.kade.transform.position = new Vector3(121, 25);
+		float hp = L.player.health;
+		Assert.True(RunUntil(() => L.player.health < hp, 4));
+		Assert.Same(L.kade.transform, hawk.targetTransform);
+		Assert.True(LevelScene.Get<float>(hawk, "lastSwoopTime") > 0); // set when RunDir swoops
 		var gaps = new List<float>();
 		bool was = true;
-		for (int i = 0; i < 600; i++)
+		for (int i = 0; i < 900; i++)
 		{
 			Host.Frame();
 			if (hawk.swooping && !was && !hawk.acting) gaps.Add(Math.Abs(hawk.targetTransform.position.x - hawk.transform.position.x));

@@ -209,11 +209,11 @@ public class LevelTests : EngineTest
 		Assert.Equal(0, L.body.velocity.y, 1);
 	}
 
-	static void Aim(LevelScene L)
+	static void Aim(LevelScene L, float dx = 1.5f)
 	{
 		var shoot = L.shootPad.GetComponent<tk2dUIItem>();
 		Host.Press(shoot, L.ScreenOf(L.shootPad)); Host.Frame();
-		Host.Drag(shoot, L.ScreenOf(L.shootPad, 1.5f, 0.5f)); Host.Run(0.1f);
+		Host.Drag(shoot, L.ScreenOf(L.shootPad, dx, 0.5f)); Host.Run(0.1f);
 	}
 
 	// Job 4
@@ -240,33 +240,52 @@ public class LevelTests : EngineTest
 		Assert.Contains(LevelScene.Get<GameObject[]>(L.holder, "hitSprites"), h => h.activeSelf && Mathf.Abs(h.transform.position.x - 33.6f) < 1);
 		Assert.All(LevelScene.Get<BulletFragment[]>(L.holder, "bulletFragments"), f => Assert.True(f.gameObject.activeSelf));
 		Assert.True(L.sounds.hit2.isPlaying);
+		// After an aim left and a run right, quick shots fly right, each reused shot as fast as a new one.
+		Aim(L, -1.5f); Host.Release(L.shootPad.GetComponent<tk2dUIItem>()); Host.Run(0.5f);
+		var pad = L.dPad.GetComponent<tk2dUIItem>();
+		Host.Press(pad, L.ScreenOf(L.dPad, 2)); Host.Run(0.1f); Host.Release(pad);
+		for (int i = 0; i < 6; i++)
+		{
+			Host.KeyDown("Fire1"); Host.Frame(); Host.KeyUp("Fire1"); Host.Frame();
+			Assert.Equal(50, bullets.Select(b => b.GetComponent<Rigidbody2D>()).Single(b => !b.isKinematic).velocity.x, 1);
+			Host.Run(0.5f);
+		}
 	}
 
 	// Job 5
 	[Fact]
 	public void FirecrackersSwitchCountDownExplodeAndSwitchBack()
 	{
-		var L = Started(l => Thing(l, "enemy", "Enemy", 26, 13, 1, 4), crackers: 2);
+		var L = Started(l => Thing(l, "enemy", "Enemy", 26, 13, 1, 4), crackers: 7);
 		var heard = new List<Vector2>();
 		Messenger.AddListener<Vector2>("Explosion", heard.Add);
 		var sprite = L.btWeapon.GetComponentInChildren<tk2dSprite>();
 		Host.Tap(L.btWeapon);
 		Assert.Equal("crackerJoystickSelected", sprite.spriteName);
-		Assert.Equal("2", L.btWeapon.GetComponentInChildren<tk2dTextMesh>().text);
+		Assert.Equal("7", L.btWeapon.GetComponentInChildren<tk2dTextMesh>().text);
 		Aim(L);
 		Assert.All(LevelScene.Get<tk2dSprite[]>(L.trajectory, "dotSprites"), d => Assert.Equal(Color.red, d.color));
 		Host.Release(L.shootPad.GetComponent<tk2dUIItem>()); Host.Run(0.4f);
-		Assert.Equal("1", L.btWeapon.GetComponentInChildren<tk2dTextMesh>().text);
-		var cracker = LevelScene.Get<Firecracker[]>(L.holder, "crackers").Select(c => c.GetComponent<Rigidbody2D>()).Single(c => !c.isKinematic);
+		Assert.Equal("6", L.btWeapon.GetComponentInChildren<tk2dTextMesh>().text);
+		var crackers = LevelScene.Get<Firecracker[]>(L.holder, "crackers").Select(c => c.GetComponent<Rigidbody2D>());
+		var cracker = crackers.Single(c => !c.isKinematic);
 		Assert.True(cracker.transform.position.x > 26 && cracker.velocity.x > 5);
 		Host.Run(0.7f);
 		Assert.Single(heard);
 		Assert.True(L.sounds.firecracker.isPlaying && LevelScene.Get<bool>(L.follow, "isShaking"));
 		Host.Run(1f);
-		Aim(L); Host.Release(L.shootPad.GetComponent<tk2dUIItem>()); Host.Run(0.3f);
+		var thrown = new List<Vector2>(); // six alike, the last two from reused crackers
+		for (int i = 0; i < 6; i++)
+		{
+			Aim(L); Host.Release(L.shootPad.GetComponent<tk2dUIItem>()); Host.Frame();
+			thrown.Add(crackers.Single(c => c.gameObject.activeSelf && !c.isKinematic).velocity);
+			Host.Run(1.2f);
+		}
+		Assert.All(thrown, v => Assert.Equal(thrown[0], v));
 		Assert.Equal(0, L.registry.crackers);
-		Assert.False(L.trajectory.firecracker);
+		Assert.Equal("crackerJoystick", sprite.spriteName);
 		Host.Tap(L.btWeapon);
+		Assert.False(L.trajectory.firecracker);
 		Assert.Equal("crackerJoystick", sprite.spriteName);
 	}
 

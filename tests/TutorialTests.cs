@@ -336,15 +336,22 @@ public class TutorialTests : EngineTest
 		Assert.True(L.follow.useOffset);
 	}
 	[Theory]
-	[InlineData(2)]
-	[InlineData(0)]
-	public void OpenExitLeadsToTheShopAndTheMenu(int eggs)
+	[InlineData(2, false)]
+	[InlineData(0, false)]
+	[InlineData(0, true)] // leaving within a second of the flee line
+	public void OpenExitLeadsToTheShopAndTheMenu(int eggs, bool flee)
 	{
 		AtFarm();
 		Registry.GoToLevels = false;
 		PreviewLabs.PlayerPrefs.SetInt("Eggs", 5);
 		L.registry.eggs = eggs; // picked up on the farm
-		begin.Enable(); end.Enable(); // what the first explosion after the rooster does
+		if (flee)
+		{
+			LevelScene.Set(ctl, "hitJogoo", true); // the rooster is out: the first explosion says the flee line
+			Messenger.Broadcast<Vector2>("Explosion", Vector2.zero);
+			L.kade.transform.position += new Vector3(60, 0);
+		}
+		else { begin.Enable(); end.Enable(); } // what the first explosion after the rooster does
 		Host.SetAxis("Horizontal", 1);
 		RunUntil(() => heard.Contains("PlayerFinishedLevel"), 4);
 		Host.SetAxis("Horizontal", 0);
@@ -357,6 +364,13 @@ public class TutorialTests : EngineTest
 		Assert.True(PreviewLabs.PlayerPrefs.GetBool("Level2Unlocked"));
 		Assert.False(PauseMenu.initialised);
 		Assert.Equal(spawnShop.position.x - 12, L.kade.transform.position.x, 0);
+		if (flee) // past the chase's time and its camera pan (the line's own 5 s hide cuts the talk)
+		{
+			Host.Run(3.8f);
+			Assert.False(farmer.gameObject.activeSelf);
+			Assert.Equal(205, L.cam.transform.position.x);
+			return;
+		}
 		if (eggs > 0)
 		{
 			// the greeting's tap opens the overlay, which talks on
