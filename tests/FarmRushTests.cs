@@ -131,7 +131,7 @@ public class FarmRushTests : EngineTest
 		Assert.Equal(new[] { "GameInit", "TimeUp" }, heard);
 		Assert.True(begin.GetComponent<BoxCollider2D>().enabled && begin.init);
 		Assert.False(LevelScene.Get<BoxCollider2D>(begin, "blockCollider").enabled);
-		Host.SetAxis("Horizontal", -1);
+		Host.SetAxis("Horizontal", -1); // out of the hay
 		Host.Run(1.2f);
 		Assert.True(L.player.finished && PauseMenu.Instance.finished);
 		Assert.Equal("0:00", L.timer.GetComponent<tk2dTextMesh>().text); // the countdown stops at zero
@@ -310,35 +310,44 @@ public class FarmRushTests : EngineTest
 		return farmer;
 	}
 
-	[Theory, InlineData(false), InlineData(true)]
-	public void TimeUpSendsTheFarmerWhoWaitsByACrouchingPlayerThenCatchesHimUnlessTheLevelIsDone(bool finished)
+	// The chase: the farmer and the dog off the level's right (the dog left of the wall, as it can't
+	// jump), the hay, a one-tile wall and pit; TimeUp sends the farmer, or the dog when the seed says.
+	Farmer Chase(int seed, out Dog dog)
 	{
 		Registry.language = "English";
-		Farmer farmer = null;
+		Farmer farmer = null; Dog d = null;
 		L = LevelScene.Load(l =>
 		{
 			text = Talk(l);
 			farmer = Farmer(l, text);
 			var control = l.Add<FarmerControl>("FarmerControl");
 			control.farmer = farmer; control.textHolder = text;
-			GameObject dog = Box(l, "dog", 80, LevelScene.FloorTop + 1, 3, 2, false);
-			dog.tag = "Dog"; dog.SetActive(false);
-			dog.AddComponent<Rigidbody2D>().gravityScale = 10;
-			control.dog = dog.AddComponent<Dog>();
+			GameObject go = Box(l, "dog", 50, LevelScene.FloorTop + 1, 3, 2, false);
+			go.tag = "Dog"; go.SetActive(false);
+			go.AddComponent<Rigidbody2D>().gravityScale = 10;
+			control.dog = d = go.AddComponent<Dog>();
 			LevelScene.Set(control, "_active", true);
 			Box(l, "hay", 20, LevelScene.FloorTop + 0.2f, 6, 0.4f, true).tag = "Crouch"; // the player crouches in it
 			l.tiles.SetTile(22, 3, 0, 0); l.tiles.SetTile(28, 2, 0, -1); l.tiles.Build(); // a one-tile wall, and a one-tile pit where he drops (x 71)
 		});
 		foreach (Collider2D u in L.ui.GetComponentsInChildren<Collider2D>()) // the UI layer meets no character
-			foreach (Collider2D c in farmer.GetComponentsInChildren<Collider2D>()) Physics2D.IgnoreCollision(u, c);
+			foreach (Collider2D c in farmer.GetComponentsInChildren<Collider2D>().Append(d.GetComponent<Collider2D>())) Physics2D.IgnoreCollision(u, c);
 		Host.Run(0.4f);
 		L.ShowControls();
+		Assert.False(farmer.gameObject.activeSelf || d.gameObject.activeSelf);
+		UnityEngine.Random.InitState(seed); // even odds: under 0.5 sends the farmer
+		Messenger.Broadcast("TimeUp");
+		dog = d;
+		return farmer;
+	}
+
+	[Theory, InlineData(false), InlineData(true)]
+	public void TimeUpSendsTheFarmerWhoWaitsByACrouchingPlayerThenCatchesHimUnlessTheLevelIsDone(bool finished)
+	{
+		Farmer farmer = Chase(3, out Dog dog);
 		var heard = new System.Collections.Generic.List<string>();
 		Messenger.AddListener("PlayerCaught", () => heard.Add("PlayerCaught"));
-		Assert.False(farmer.gameObject.activeSelf);
-		UnityEngine.Random.InitState(3); // the farmer's turn (the dog's is even odds)
-		Messenger.Broadcast("TimeUp");
-		Assert.True(farmer.gameObject.activeSelf);
+		Assert.True(farmer.gameObject.activeSelf && !dog.gameObject.activeSelf);
 		Assert.Equal("SOMEONE'S COMING!\nI'D BETTER LEAVE", text.speech.GetComponent<tk2dTextMesh>().text);
 		Host.Run(4f);
 		Assert.Same(farmer.transform, L.enemyArrow.target);
@@ -356,6 +365,24 @@ public class FarmRushTests : EngineTest
 		Assert.Equal(!finished, L.player.caught);
 		Assert.Equal(finished ? 0 : 1, heard.Count);
 		Assert.Equal(!finished, L.deathScreen.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TimeUpMaySendTheDogWhichRunsToThePlayerAndBitesUnlessHeCrouches()
+	{
+		Farmer farmer = Chase(2, out Dog dog);
+		Assert.True(dog.gameObject.activeSelf && !farmer.gameObject.activeSelf);
+		float health = L.player.health;
+		Host.Run(0.5f);
+		Assert.True(dog.GetComponent<Rigidbody2D>().velocity.x == -18 && dog.transform.position.x < 45);
+		Host.Run(2f);
+		Assert.InRange(dog.transform.position.x - L.kade.transform.position.x, -0.5f, 0.5f); // it stops at the player
+		Assert.Equal(health, L.player.health); // in the hay
+		Host.SetAxis("Horizontal", -1); // out of the hay
+		Host.Run(1.2f);
+		Host.SetAxis("Horizontal", 0);
+		Host.Run(0.5f);
+		Assert.Equal(health - 2, L.player.health);
 	}
 
 	// The farmer's house, hidden off the level until a door calls Init: a floor, the spawn, the exit
