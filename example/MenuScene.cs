@@ -109,7 +109,6 @@ public static class MenuScene
 		var screen = levels.AddComponent<LevelScreen>();
 		screen.mainMenu = mm;
 		var tutorial = Picker("tutorial", levels.transform, -10, 1, mm, null);
-		tutorial.unlocked = true;
 		mm.btFarm = Picker("farmRush", levels.transform, 0, 2, mm, "farmRushNotice");
 		mm.btBoss = Picker("finalFarm", levels.transform, 10, 3, mm, "finalFarmNotice");
 		screen.btTutorialText = tutorial.label;

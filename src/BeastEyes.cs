@@ -118,16 +118,16 @@ public class BeastEyes : MonoBehaviour
 
                     if (moving)
                     {
-                        transform.localPosition = Vector3.MoveTowards(transform.localPosition, targetPos, Time.fixedDeltaTime * 8);
+                        transform.localPosition = Vector3.MoveTowards(transform.localPosition, targetPos, Time.deltaTime * 8);
                     }
                 }
                 break;
             case EyeState.Following:
                 if (active)
                 {
-                    // Steps toward the player's world position by fixedDeltaTime x 4 (0.08 units)
+                    // Steps toward the player's world position by deltaTime x 4 (4 units a second)
                     // each frame.
-                    transform.position = Vector3.MoveTowards(transform.position, Player.playerPos, Time.fixedDeltaTime * 4);
+                    transform.position = Vector3.MoveTowards(transform.position, Player.playerPos, Time.deltaTime * 4);
 
                     // Reaching within 5 units disarms the eyes, so they fade out instead of
                     // sitting on the player.

@@ -154,7 +154,10 @@ public class Bird : MonoBehaviour {
 		transform.rotation = Quaternion.identity;
 		sprite.rotation = Quaternion.identity;
 
-		Invoke("Appear", Random.Range(1,2) );		
+		// The marker of a bird sent away before it showed is not shown on the next one.
+		CancelInvoke("ShowMarker");
+		// The int overload excludes its maximum: the next bird comes 1 or 2 seconds later.
+		Invoke("Appear", Random.Range(1,3) );		
 	}
 
 	void LevelEnd(){

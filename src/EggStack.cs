@@ -63,6 +63,9 @@ public class EggStack : MonoBehaviour {
 			} else {
 				Invoke("ShowCount", 0.3f);
 			}
+		} else {
+			// Nothing left to add (no eggs at all): the count shows and the repeat ends.
+			ShowCount();
 		}
 	}
 

@@ -20,6 +20,10 @@ public class FPSCounter : MonoBehaviour {
 
     // Update is called once per frame
     private void Update() {
+        // A paused frame takes no time, so it is left out of the average.
+        if (Time.deltaTime <= 0) {
+            return;
+        }
         timeleft -= Time.deltaTime;
         // Dividing timeScale by deltaTime gives per-frame FPS; with timeScale 0.5 and a 0.02 s
         // frame that is 25.

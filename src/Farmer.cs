@@ -506,8 +506,8 @@ public class Farmer : MonoBehaviour {
             if (map.GetTileAtPosition(drop, out x, out y)) {
                 while (foundHole && i < 4) {
                     // A column counts as a gap only when it is empty on both tile layers 0 and 1.
-                    // The column examined moves further out as newDir grows with each empty hit.
-                    if (map.GetTile(x + (newDir * i), y, 0) == -1 && map.GetTile(x + (newDir * i), y, 1) == -1) {
+                    // The column examined moves one further out with each empty hit.
+                    if (map.GetTile(x + (moveDir * i), y, 0) == -1 && map.GetTile(x + (moveDir * i), y, 1) == -1) {
                         newDir += moveDir;
                         dirOffset = true;
                     } else {
@@ -545,9 +545,7 @@ public class Farmer : MonoBehaviour {
             grounded = true;
             // Full grounding requires all three probes on the ground layer. A slope alone only
             // sets grounded, and jumps need fullyGrounded.
-            if (leftSide && midSide && rightSide) {
-                fullyGrounded = true;
-            }
+            fullyGrounded = leftSide && midSide && rightSide;
             // A waiting farmer is stopped without the complete stop, so the body stays dynamic and
             // can resume when the player stands up. Otherwise the complete stop makes it
             // kinematic.

@@ -54,6 +54,8 @@ public class FeatherCode : MonoBehaviour {
     }
 
     void kill() {
+        // A feather that lands early is not cut short on its next flight by this flight's timer.
+        CancelInvoke("kill");
         _active = false;
         xForce = 2f;
         yForce = 5f;

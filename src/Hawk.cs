@@ -100,6 +100,7 @@ private float moveSpeed = 17.0f;
         // chickens is rebuilt from every object tagged "Tame", and chickenCode[i] holds the
         // Chicken component of chickens[i]; later lookups rely on this shared index.
         chickens = GameObject.FindGameObjectsWithTag("Tame").Select(go => go.transform).ToArray();
+        chickenCode = new Chicken[chickens.Length];
         for (var i = 0; i < chickens.Length; i++)
             chickenCode[i] = chickens[i].GetComponent<Chicken>();
 
@@ -377,11 +378,10 @@ private float moveSpeed = 17.0f;
 
     private void Release()
     {
-        // Detaches whatever targetTransform points to. The carried chicken is freed only when
-        // hasCaught is set.
-        targetTransform.parent = null;
+        // The carried chicken is detached and freed only when hasCaught is set.
         if (hasCaught)
         {
+            otherTransform.parent = null;
             otherChicken.SetFree();
             otherChicken = null;
             otherTransform = null;

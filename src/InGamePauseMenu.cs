@@ -82,7 +82,7 @@ public class InGamePauseMenu : MonoBehaviour {
 			titleText.text = "LE REPOS";
 		}
 
-		// A listener is added on every enable but never removed in OnDisable.
+		// A listener is added on every enable and removed in OnDisable.
 		Messenger.AddListener("Setup", new Callback(Setup));
 
 		btOptions.OnDown += ShowOptions;
@@ -97,6 +97,7 @@ public class InGamePauseMenu : MonoBehaviour {
 	}
 	
 	void OnDisable () {
+		Messenger.RemoveListener("Setup", new Callback(Setup));
 		btOptions.OnDown -= ShowOptions;
 		btQuit.OnDown -= ShowQuit;
 		btResume.OnDown -= PauseMenu.Instance.ResumeGame;

@@ -51,7 +51,7 @@ public class KadeBike : MonoBehaviour
 		transform.rotation = Quaternion.LookRotation(lookRotation);
 	}
 
-	void OnCollisionEnter(Collision col) 
+	void OnCollisionEnter2D(Collision2D col) 
 	{
 		if (col.collider.tag == "LevelEnd") 
 		{

@@ -57,6 +57,10 @@ public class ObjectAdjuster : MonoBehaviour {
 			adjust = true;
 			spriteExtentsX = sprite.GetBounds().extents.x;
 			spriteExtentsY = sprite.GetBounds().extents.y;
+			// Dish rack
+			if(dishrack) {
+				spriteExtentsX = spriteExtentsX * 1.7f;
+			}
 		}
 		Messenger.AddListener("GameStart", Init);
 		// Edge and gap probes hit only ground; CheckHouse later swaps this to level and structure.
@@ -66,10 +70,6 @@ public class ObjectAdjuster : MonoBehaviour {
 	private void Init () {
 		if(adjust) {
 			xPos = transform.position.x;
-			// Dish rack
-			if(dishrack) {
-				spriteExtentsX = spriteExtentsX * 1.7f;
-			}
 			// Edge probes sit 0.6 beyond the sprite's half width on each side, so scanWidth is
 			// 2*extents + 1.2.
 			float start = xPos - spriteExtentsX - 0.6f;
@@ -101,9 +101,6 @@ public class ObjectAdjuster : MonoBehaviour {
 				return;
 			} else {
 				leftSuccess = true;
-				// Clearing adjust freezes the probe points, so later Init calls stop recomputing
-				// them.
-				adjust = false;
 				// Forcing tries to the limit ends the left phase so the next call goes on to the
 				// right edge.
 				leftTries = tryCount;
@@ -127,6 +124,8 @@ public class ObjectAdjuster : MonoBehaviour {
 				return;
 			} else {
 				rightSuccess = true;
+				// Clearing adjust freezes the probe points, so later Init calls stop recomputing
+				// them.
 				adjust = false;
 				rightTries = tryCount;
 				Init();

@@ -1137,13 +1137,13 @@ public class Player : MonoBehaviour
 			}
 			
 			// Pausing and resuming follow PauseMenu each physics step; resuming is only checked
-			// while paused.
+			// while paused, and the pause after crying out stays.
 			if ((PauseMenu.Instance) && PauseMenu.Instance.paused)
 			{
 				OnPauseGame();
 			}
 		}
-		else if (PauseMenu.Instance && !PauseMenu.Instance.paused)
+		else if (PauseMenu.Instance && !PauseMenu.Instance.paused && crying == false)
 		{
 			OnResumeGame();
 		}
@@ -1704,6 +1704,10 @@ public class Player : MonoBehaviour
 			if (Registry.language == "Swahili")
 			{
 				Messenger.Broadcast<string>("GameOver", "MCHEZO\nUMEISHA");
+			}
+			else if (Registry.language == "French")
+			{
+				Messenger.Broadcast<string>("GameOver", "FIN DE JEU");
 			}
 			else
 			{

@@ -128,12 +128,18 @@ public class Screengrab : MonoBehaviour {
 	/// </summary>
 	IEnumerator SetTexture() {
 		string url = "file://" + Application.persistentDataPath + "/Screenshot.png";
+		if (Application.platform == RuntimePlatform.WindowsPlayer) {
+			url = "file://" + Path.GetFullPath("Screenshot.png");
+		}
 
 		Debug.Log(url);
 		WWW www = new WWW (url);
 		yield return www;
 		screenTexture = new Texture2D (dimensionsX, dimensionsY, TextureFormat.ARGB32, false, false);
 		www.LoadImageIntoTexture (screenTexture);
+		www.Dispose ();
+		// The capture is screen sized; the sprite below is cut from a texture of the grab's size.
+		TextureScale.Point (screenTexture, dimensionsX, dimensionsY);
 		screenTexture.filterMode = FilterMode.Bilinear;
 		screengrabRenderer.sprite = Sprite.Create (screenTexture, new Rect(0,0, dimensionsX, dimensionsY), new Vector2(0.5f, 0.5f), 20);
 		// ResetScreengrab places the sprite as the thumbnail. hasScreengrab then lets
@@ -186,7 +192,7 @@ public class Screengrab : MonoBehaviour {
 			                                     shareText + gameLink);
 		intentObject.Call<AndroidJavaObject> ("putExtra", intentClass.GetStatic<string> ("EXTRA_SUBJECT"),
 			                                     subject);
-		intentObject.Call<AndroidJavaObject> ("setType", "image/jpeg");
+		intentObject.Call<AndroidJavaObject> ("setType", "image/png");
 
 		AndroidJavaClass unity = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject> ("currentActivity");

@@ -143,10 +143,10 @@ public class ShopControl : MonoBehaviour
 
 	private void EndConversation()
 	{
-		if(finalSale)
+		if(finalSale || (init && !hasEggs))
 		{
-			// In the final sale the level ends after the dialogue when no eggs were brought, or
-			// after ShopTalk has run. Outside the final sale it never fades out from here.
+			// The level ends after the dialogue of a visit with no eggs brought, or in the final
+			// sale after ShopTalk has run. Talk before the visit (Init) never ends it from here.
 			if(!hasEggs || conversationOver)
 			{
 				Invoke ("FadeIn", 0.2f);

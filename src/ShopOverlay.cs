@@ -254,7 +254,8 @@ public class ShopOverlay : MonoBehaviour
         btContinue.gameObject.SetActive(true);
         btReplay.gameObject.SetActive(true);
 
-        screengrabTaker.init = true;
+        if (screengrabTaker)
+            screengrabTaker.init = true;
 
     }
 

@@ -80,6 +80,9 @@ public class SoundVolume : MonoBehaviour {
 	void OnResumeGame() {
 		if (paused) {
 			paused = false;
+			if (fx) {
+				clip.UnPause();
+			}
 		}
 	}
 }

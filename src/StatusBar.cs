@@ -60,7 +60,12 @@ public class StatusBar : MonoBehaviour {
 	public void MakeControlsHidden ()
 	{		
 		// Only sets the hidden flags; no hide animation is started here.
-		dPad.hidden = jumpPad.hidden = shootPad.hidden = true;
+		if (dPad)
+			dPad.hidden = true;
+		if (jumpPad)
+			jumpPad.hidden = true;
+		if (shootPad)
+			shootPad.hidden = true;
 	}
 
 	void GameOver (string condition) {

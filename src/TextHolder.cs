@@ -99,6 +99,9 @@ public class TextHolder : MonoBehaviour {
 
 	// Universal display function for the game.
 	public void Display (string message, string sprite, bool single=false, bool question=false) {
+		// A speech still showing ends first, so the dialogue's messages and sprites line up.
+		if(isSpeech)
+			Hide ();
 		messageList.Add (message);
 		spriteList.Add (sprite);
 		
@@ -186,6 +189,8 @@ public class TextHolder : MonoBehaviour {
 	}
 
 	public void Hide () {
+		// A timed hide still pending is for what this hides; it must not cut the next message.
+		CancelInvoke ("Hide");
 		if(active) {
 			// The buttons are pushed back to z = 5 and disabled; ShowButtons brings them forward
 			// to z = -5.

@@ -20,12 +20,12 @@ public class levelPicker : MonoBehaviour
 			notice.SetActive(false);
 		}
 		button = GetComponent<tk2dUIItem>();
-		// An unlocked flag set in the inspector skips the saved state; level 1 is never locked
-		// here.
+		// An unlocked flag set in the inspector skips the saved state; level 1 is always
+		// unlocked.
 		if(!unlocked)
 		{
 			var key = "Level"+ level +"Unlocked";				
-			unlocked = PreviewLabs.PlayerPrefs.GetBool(key, false);
+			unlocked = level == 1 || PreviewLabs.PlayerPrefs.GetBool(key, false);
 			
 			if(level != 1)
 			{	

@@ -138,7 +138,7 @@ public class tk2dJoystick : MonoBehaviour {
 			if (!isFingerDown) {
 				// Idle alpha eases toward 0.75 and pressed alpha toward 1, closing 10% of the gap
 				// each frame.
-				sprite.color = new Color (255, 255, 255, Mathf.Lerp (sprite.color.a, 0.75f, 0.1f));
+				sprite.color = new Color (1, 1, 1, Mathf.Lerp (sprite.color.a, 0.75f, 0.1f));
 			} else {
 				sprite.color = new Color (1, 1, 1, Mathf.Lerp (sprite.color.a, 1f, 0.1f));
 			}
@@ -218,7 +218,6 @@ public class tk2dJoystick : MonoBehaviour {
 							
 							isSwipe = false;
 							startPos=Vector3.zero;
-						   initTouchPos=Vector2.zero;
 					      break;
 					}
 				
@@ -239,6 +238,8 @@ public class tk2dJoystick : MonoBehaviour {
 					// is cancelled.
 					if (button.Touch.phase == TouchPhase.Ended || button.Touch.phase == TouchPhase.Canceled) {
 						ResetJoystick ();
+						// Cleared only now, so the last reading is still measured from the first touch.
+						initTouchPos=Vector2.zero;
 					}
 				
 					position = new Vector2 (dir, yMapping );

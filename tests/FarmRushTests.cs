@@ -174,10 +174,10 @@ public class FarmRushTests : EngineTest
 		Assert.Equal(0, Application.loadedLevel);
 	}
 
-	[Fact]
-	public void ShopWithoutEggsAsksForThemAndTheFinalSaleReturnsToTheLevels()
+	[Theory, InlineData(true), InlineData(false)]
+	public void ShopWithoutEggsAsksForThemAndReturnsToTheLevels(bool finalSale)
 	{
-		Rush(eggs: 0, finalSale: true);
+		Rush(eggs: 0, finalSale: finalSale);
 		Host.Run(0.4f);
 		Messenger.Broadcast("LevelEnd");
 		Host.Run(1.6f);
@@ -247,7 +247,8 @@ public class FarmRushTests : EngineTest
 		Assert.All(top.Take(gen.minWidth + 1).Concat(top.Skip(map.width - 24)), t => Assert.Equal(7, t));
 		Assert.Contains(8, top); // a slope up, and the slope back down by the end
 		int holes = 0;
-		GameObject over = null;
+		GameObject over = null, crate = null;
+		float crateX = 0;
 		for (int x = 1; x < map.width; x++)
 		{
 			if (top[x] >= top[x - 1]) continue;
@@ -257,8 +258,12 @@ public class FarmRushTests : EngineTest
 			Assert.InRange(w, 3, 4);
 			Assert.True(x > gen.minWidth && x + w < map.width - 30, "hole at " + x);
 			Assert.Equal(new[] { 5, 6 }, new[] { map.GetTile(x - 1, top[x - 1], 0), map.GetTile(x + w, top[x - 1], 0) }.OrderBy(t => t));
-			if (holes++ == 0) // an object set down across the hole
+			if (holes++ == 0) // an object set down across the hole, and one whose right edge overhangs it
+			{
 				over = (GameObject)Object.Instantiate(Prefab(shelf, "cart", 12, 2), map.GetTilePosition(x, top[x - 1] + 1) + new Vector3(w * 1.2f, 0), Quaternion.identity);
+				crate = (GameObject)Object.Instantiate(Prefab(shelf, "crate", 2, 2), map.GetTilePosition(x, top[x - 1] + 1) - new Vector3(0.6f, 0), Quaternion.identity);
+				crateX = crate.transform.position.x;
+			}
 			x += w;
 		}
 		Assert.True(holes > 0);
@@ -287,6 +292,8 @@ public class FarmRushTests : EngineTest
 		var standing = houses.Where(h => h.gameObject.activeSelf).ToArray();
 		Assert.All(standing.Zip(standing.Skip(1), (a, b) => b.transform.position.x - a.transform.position.x), d => Assert.True(d >= 14));
 		Assert.False(over.activeSelf);
+		Assert.True(crate.activeSelf);
+		Assert.Equal(crateX - 2.4f, crate.transform.position.x, 3); // one step left, onto the ground
 	}
 
 	// The farmer as the scene holds him: parked and switched off by his Start until a chase sends him.
@@ -409,6 +416,7 @@ public class FarmRushTests : EngineTest
 		});
 		Host.Run(0.4f);
 		L.ShowControls();
+		text.Display("SOMEONE'S COMING!\nI'D BETTER LEAVE"); // the farmer's warning still shows when the radio asks
 		Assert.False(house.gameObject.activeSelf);
 		house.Init(new Vector3(30, LevelScene.FloorTop + 2)); // what a door would do; no script in the level calls it
 		Host.Frame();

@@ -98,12 +98,17 @@ public class GrabToolsTests : PieceScene
 	[Fact]
 	public void Screengrab_AtMostTwoGrabsHidingPads_ThumbnailEnlargesAndShares()
 	{
-		Screengrab grab = GrabScene();
-		List<float> times = Grabs(100);
-		Assert.Equal(2, times.Count);
-		Assert.InRange(times[0], 14, 25);
-		Assert.InRange(times[1] - times[0], 15, 30);
-		Assert.Equal((960, 640), EndScreenShare(grab, 0.8f, 960));
+		Screen.width = 1280; Screen.height = 800; // larger than the camera's native 960x640: the whole capture is scaled down
+		try
+		{
+			Screengrab grab = GrabScene();
+			List<float> times = Grabs(100);
+			Assert.Equal(2, times.Count);
+			Assert.InRange(times[0], 14, 25);
+			Assert.InRange(times[1] - times[0], 15, 30);
+			Assert.Equal((960, 640), EndScreenShare(grab, 0.8f, 960));
+		}
+		finally { Screen.width = 960; Screen.height = 640; }
 	}
 
 	[Fact]

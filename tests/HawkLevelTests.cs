@@ -155,7 +155,7 @@ public class HawkLevelTests : EngineTest
 	[Fact]
 	public void MeetingTheFarmerLeadsToTheHawkFight()
 	{
-		Start(false, 70, 90);
+		Start(false, 70, 80, 90, 100, 110, 120); // six chickens
 		var heard = Heard("GameInit", "ReachedKade", "StoppedTalking");
 		Host.Run(0.4f);
 		Assert.True(RunUntil(() => heard.Contains("GameInit"), 3));

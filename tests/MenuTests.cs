@@ -328,6 +328,11 @@ public class MenuTests : EngineTest
 		Tap("options");
 		Tap("langFrench");
 		Assert.Equal(new[] { "JOUER", "REGLAGES", "RAZ JEU" }, new[] { "playLabel", "optionsLabel", "resetLabel" }.Select(Text));
+		var end = new GameObject("levelEnd") { tag = "LevelEnd" }; // a level end in its way turns the bike back
+		end.AddComponent<BoxCollider2D>().size = new Vector2(1, 4);
+		end.transform.position = bike.transform.position + new Vector3(8, 0);
+		Host.Run(1);
+		Assert.True(bike.GetComponent<Rigidbody2D>().velocity.x < 0);
 	}
 
 	[Fact]

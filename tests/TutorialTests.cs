@@ -364,12 +364,11 @@ public class TutorialTests : EngineTest
 		Assert.True(PreviewLabs.PlayerPrefs.GetBool("Level2Unlocked"));
 		Assert.False(PauseMenu.initialised);
 		Assert.Equal(spawnShop.position.x - 12, L.kade.transform.position.x, 0);
-		if (flee) // past the chase's time and its camera pan (the line's own 5 s hide cuts the talk)
+		if (flee) // past the chase's time, its camera pan and the line's own 5 s hide, which leaves the talk be
 		{
 			Host.Run(3.8f);
 			Assert.False(farmer.gameObject.activeSelf);
 			Assert.Equal(205, L.cam.transform.position.x);
-			return;
 		}
 		if (eggs > 0)
 		{

@@ -122,9 +122,11 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1;
 		public bool isPlaying { get; private set; }
-		public void Play() => isPlaying = true;
-		public void Stop() => isPlaying = false;
-		public void Pause() => isPlaying = false;
+		bool paused;
+		public void Play() { isPlaying = true; paused = false; }
+		public void Stop() { isPlaying = paused = false; }
+		public void Pause() { paused = isPlaying; isPlaying = false; }
+		public void UnPause() { isPlaying |= paused; paused = false; }
 	}
 
 	// Orthographic only; the view is size high and size times the screen's aspect wide.
@@ -204,12 +206,13 @@ namespace UnityEngine
 		public Sprite sprite;
 	}
 
-	// Reads file:// URLs at once.
-	public class WWW : YieldInstruction
+	// Reads file:// URLs at once; Dispose lets go of what was read.
+	public class WWW : YieldInstruction, IDisposable
 	{
-		readonly byte[] data;
+		byte[] data;
 		public WWW(string url) { data = File.ReadAllBytes(new Uri(url).LocalPath); }
 		public void LoadImageIntoTexture(Texture2D texture) => texture.LoadPng(data);
+		public void Dispose() => data = null;
 	}
 
 	// Records the calls made through the Android bridge; nothing is sent to a device.
