@@ -95,7 +95,6 @@ private float moveSpeed = 17.0f;
         boxCollider = GetComponent<BoxCollider2D>();
 
         chickens = new Transform[5];
-        chickenCode = new Chicken[5];
 
         // chickens is rebuilt from every object tagged "Tame", and chickenCode[i] holds the
         // Chicken component of chickens[i]; later lookups rely on this shared index.
