@@ -501,12 +501,14 @@ public class Farmer : MonoBehaviour {
             int x, y;
             bool foundHole = true;
             bool dirOffset = false;
+            int newDir = moveDir;
             int i = 1;
             if (map.GetTileAtPosition(drop, out x, out y)) {
                 while (foundHole && i < 4) {
                     // A column counts as a gap only when it is empty on both tile layers 0 and 1.
-                    // The column examined moves one further out with each empty hit.
-                    if (map.GetTile(x + (moveDir * i), y, 0) == -1 && map.GetTile(x + (moveDir * i), y, 1) == -1) {
+                    // The column examined moves further out as newDir grows with each empty hit.
+                    if (map.GetTile(x + (newDir * i), y, 0) == -1 && map.GetTile(x + (newDir * i), y, 1) == -1) {
+                        newDir += moveDir;
                         dirOffset = true;
                     } else {
                         // Ground after at least one gap means a jump, sized by how far the scan
@@ -519,6 +521,7 @@ public class Farmer : MonoBehaviour {
                                 doJump = true;
                             }
                         }
+                        newDir = 0;
                         foundHole = false;
                     }
                     i++;

@@ -318,8 +318,9 @@ public class FarmRushTests : EngineTest
 	}
 
 	// The chase: the farmer and the dog off the level's right (the dog left of the wall, as it can't
-	// jump), the hay, a one-tile wall and pit; TimeUp sends the farmer, or the dog when the seed says.
-	Farmer Chase(int seed, out Dog dog)
+	// jump), the hay, a one-tile wall and pit, and where asked a pit three columns wide in the farmer's
+	// way (x 33.6 to 40.8); TimeUp sends the farmer, or the dog when the seed says.
+	Farmer Chase(int seed, out Dog dog, bool widePit = false)
 	{
 		Registry.language = "English";
 		Farmer farmer = null; Dog d = null;
@@ -336,6 +337,7 @@ public class FarmRushTests : EngineTest
 			LevelScene.Set(control, "_active", true);
 			Box(l, "hay", 20, LevelScene.FloorTop + 0.2f, 6, 0.4f, true).tag = "Crouch"; // the player crouches in it
 			l.tiles.SetTile(22, 3, 0, 0); l.tiles.SetTile(28, 2, 0, -1); l.tiles.Build(); // a one-tile wall, and a one-tile pit where he drops (x 71)
+			if (widePit) { for (int x = 13; x < 16; x++) l.tiles.SetTile(x, 2, 0, -1); l.tiles.Build(); }
 		});
 		foreach (Collider2D u in L.ui.GetComponentsInChildren<Collider2D>()) // the UI layer meets no character
 			foreach (Collider2D c in farmer.GetComponentsInChildren<Collider2D>().Append(d.GetComponent<Collider2D>())) Physics2D.IgnoreCollision(u, c);
@@ -348,19 +350,30 @@ public class FarmRushTests : EngineTest
 		return farmer;
 	}
 
-	[Theory, InlineData(false), InlineData(true)]
-	public void TimeUpSendsTheFarmerWhoWaitsByACrouchingPlayerThenCatchesHimUnlessTheLevelIsDone(bool finished)
+	[Theory, InlineData(false, false), InlineData(true, false), InlineData(false, true)]
+	public void TimeUpSendsTheFarmerWhoWaitsByACrouchingPlayerThenCatchesHimUnlessTheLevelIsDone(bool finished, bool widePit)
 	{
-		Farmer farmer = Chase(3, out Dog dog);
+		Farmer farmer = Chase(3, out Dog dog, widePit);
 		var heard = new System.Collections.Generic.List<string>();
 		Messenger.AddListener("PlayerCaught", () => heard.Add("PlayerCaught"));
 		Assert.True(farmer.gameObject.activeSelf && !dog.gameObject.activeSelf);
 		Assert.Equal("SOMEONE'S COMING!\nI'D BETTER LEAVE", text.speech.GetComponent<tk2dTextMesh>().text);
-		Host.Run(4f);
+		float lowestOverPit = float.MaxValue; // his feet, half a unit below his pivot, where the wide pit may be
+		void Run(float seconds)
+		{
+			for (float t = 0; t < seconds - 1e-4f; t += Host.FrameTime)
+			{
+				Host.Frame();
+				float x = farmer.transform.position.x;
+				if (x > 33.6f && x < 40.8f) lowestOverPit = System.Math.Min(lowestOverPit, farmer.transform.position.y - 0.5f);
+			}
+		}
+		Run(4f);
 		Assert.Same(farmer.transform, L.enemyArrow.target);
 		Assert.True(farmer.chasing);
 		Assert.InRange(farmer.transform.position.x, L.kade.transform.position.x, L.cam.transform.position.x + 47);
-		Host.Run(4f);
+		Run(4f);
+		Assert.True(lowestOverPit >= LevelScene.FloorTop - 0.1f, $"feet at {lowestOverPit} on his way"); // he jumps the wide pit
 		Assert.False(L.player.caught); // he waits while the player crouches in the hay within 12 units
 		Assert.Equal(global::Farmer.FarmerState.Panting, farmer.farmerState);
 		Assert.InRange(farmer.transform.position.x - L.kade.transform.position.x, 1, 12);
