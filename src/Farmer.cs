@@ -538,7 +538,7 @@ public class Farmer : MonoBehaviour {
 
         Vector2 lineBL = new Vector2(leftCheck.position.x - 0.1f, leftCheck.position.y - 0.1f);
         Vector2 lineTR = new Vector2(rightCheck.position.x + 0.1f, rightCheck.position.y + 0.1f);
-        onSlope = (bool)Physics2D.OverlapArea(lineBL, lineTR, slopeLayerMask);
+        onSlope = Physics2D.OverlapArea(lineBL, lineTR, slopeLayerMask);
         Debug.DrawLine(lineBL, lineTR, Color.red);
 
         if (leftSide || midSide || rightSide || onSlope) {

@@ -83,7 +83,7 @@ public class InGamePauseMenu : MonoBehaviour {
 		}
 
 		// A listener is added on every enable and removed in OnDisable.
-		Messenger.AddListener("Setup", new Callback(Setup));
+		Messenger.AddListener("Setup", Setup);
 
 		btOptions.OnDown += ShowOptions;
 		btQuit.OnDown += ShowQuit;
@@ -97,7 +97,7 @@ public class InGamePauseMenu : MonoBehaviour {
 	}
 	
 	void OnDisable () {
-		Messenger.RemoveListener("Setup", new Callback(Setup));
+		Messenger.RemoveListener("Setup", Setup);
 		btOptions.OnDown -= ShowOptions;
 		btQuit.OnDown -= ShowQuit;
 		btResume.OnDown -= PauseMenu.Instance.ResumeGame;

@@ -15,7 +15,7 @@ public class LevelScreen : MonoBehaviour {
 
 	void Start () {
 		// Texts are filled only when "Setup" is broadcast, not when this starts.
-		Messenger.AddListener("Setup", new Callback (Setup));
+		Messenger.AddListener("Setup", Setup);
 	}
 
 	void Setup(){

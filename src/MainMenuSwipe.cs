@@ -34,7 +34,7 @@ public class MainMenuSwipe : MonoBehaviour
 					break;
 				case TouchPhase.Moved:
 					swipeDist = (touch.position - startPos).magnitude;
-					isSwipe = swipeDist > minSwipeDist ? true : false;
+					isSwipe = swipeDist > minSwipeDist;
 					
 					if(isSwipe)
 					{	

@@ -1153,15 +1153,15 @@ public class Player : MonoBehaviour
 	{
 		int groundMask = platformLayerMask | groundLayerMask | levelLayerMask | slopeLayerMask | kadeOnlyMask;
 		
-		leftSide = (Physics2D.OverlapCircle(leftCheck.position, 0.1f, groundMask) != null) ? true : false;
-		midSide = (Physics2D.OverlapCircle(midCheck.position, 0.1f, groundMask) != null) ? true : false;;
-		rightSide = (Physics2D.OverlapCircle(rightCheck.position, 0.1f, groundMask) != null) ? true : false;
+		leftSide = Physics2D.OverlapCircle(leftCheck.position, 0.1f, groundMask) != null;
+		midSide = Physics2D.OverlapCircle(midCheck.position, 0.1f, groundMask) != null;
+		rightSide = Physics2D.OverlapCircle(rightCheck.position, 0.1f, groundMask) != null;
 		
 		// The slope area spans the collider width around midCheck, from 0.3 below to 0.1 above it.
 		Vector2 c1 = new Vector2(midCheck.position.x - boxBounds.extents.x, midCheck.position.y - 0.3f);
 		Vector2 c2 = new Vector2(midCheck.position.x + boxBounds.extents.x, midCheck.position.y + 0.1f);
 		
-		onSlope = Physics2D.OverlapArea(c1, c2, slopeLayerMask) ? true : false;
+		onSlope = Physics2D.OverlapArea(c1, c2, slopeLayerMask);
 		Debug.DrawLine(c1, c2, Color.red);
 
 		// Standing needs the middle probe plus one side probe, so hanging over an edge on a single
@@ -1264,7 +1264,7 @@ public class Player : MonoBehaviour
 				bool bottom = Physics2D.Linecast(transform.position + new Vector3(forwardDis,  -sideDis -0.22f), 
 						    		 transform.position + new Vector3(forwardDis+sizex,  -sideDis -0.22f), groundMask);
 				
-				checkWall = (bottom || top) ? true : false;
+				checkWall = bottom || top;
 			}
 			else if (facing == "left")
 			{
@@ -1277,7 +1277,7 @@ public class Player : MonoBehaviour
 				bool bottom = Physics2D.Linecast(transform.position - new Vector3(forwardDis,  - sideDis + 0.42f), 
 						    		 transform.position - new Vector3(forwardDis+sizex,  - sideDis + 0.42f), groundMask);
 				
-				checkWall = (bottom || top) ? true : false;
+				checkWall = bottom || top;
 			}
 		}
 		else

@@ -6,7 +6,7 @@ public class btOptionsLanguage : MonoBehaviour {
 
 	void Start () {
 		textMesh = GetComponentInChildren<tk2dTextMesh>();
-		Messenger.AddListener("Setup", new Callback(Setup));
+		Messenger.AddListener("Setup", Setup);
 		Setup();
 
 	}

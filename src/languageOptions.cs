@@ -21,7 +21,7 @@ public class languageOptions : MonoBehaviour {
 	}
 
 	void Start(){
-		Messenger.AddListener("Setup", new Callback(Setup));
+		Messenger.AddListener("Setup", Setup);
 	}
 
 	void Setup(){
