@@ -46,8 +46,7 @@ public class BulletCode : MonoBehaviour
     public void shoot(Vector3 force)
     {
         rigidbody.isKinematic = false;
-        Quaternion rotation = Quaternion.LookRotation(new Vector3(0, 0, -force.normalized.x));
-        transform.rotation = rotation;
+        transform.rotation = Quaternion.LookRotation(new Vector3(0, 0, -force.normalized.x));
         rigidbody.AddForce(force, ForceMode2D.Impulse);
         isShooting = true;
         alive = true;

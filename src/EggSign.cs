@@ -103,10 +103,8 @@ public class EggSign : MonoBehaviour {
                 // parked at the origin for reuse.
                 if (Vector2.Distance(eggTransform[i].localPosition, targetTransform.localPosition) < 1.5F) {
                     tweening[i] = false;
-                    var eggTr = eggTransform[i];
-                    var vector = Vector3.zero;
-                    eggs[i].scale = vector;
-                    eggTr.localPosition = vector;
+                    eggs[i].scale = Vector3.zero;
+                    eggTransform[i].localPosition = Vector3.zero;
 
                     TweenTargetSprite();
                     Registry.Instance.AddEgg();

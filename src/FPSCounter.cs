@@ -34,9 +34,7 @@ public class FPSCounter : MonoBehaviour {
         if (timeleft <= 0.0) {
             // display two fractional digits (f2 format)
             var fps = accum/frames;
-            var format = string.Format("{0:F2} FPS", fps);
-
-            sprite.text = format;
+            sprite.text = string.Format("{0:F2} FPS", fps);
 
             // Below 10 is red, 10 up to 30 yellow, 30 and up green.
             if (fps < 10) {

@@ -253,8 +253,7 @@ public class Farmer : MonoBehaviour {
                 Invoke("HideText", 6f);
                 Invoke("ShowArrow", arrowDelay / 2f);
 
-                float sideRand = Random.value;
-                showDir = sideRand < 0.5f ? 1 : -1;
+                showDir = Random.value < 0.5f ? 1 : -1;
                 init = true;
             }
         }

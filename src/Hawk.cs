@@ -94,8 +94,6 @@ private float moveSpeed = 17.0f;
         body = GetComponent<Rigidbody2D>();
         boxCollider = GetComponent<BoxCollider2D>();
 
-        chickens = new Transform[5];
-
         // chickens is rebuilt from every object tagged "Tame", and chickenCode[i] holds the
         // Chicken component of chickens[i]; later lookups rely on this shared index.
         chickens = GameObject.FindGameObjectsWithTag("Tame").Select(go => go.transform).ToArray();

@@ -47,8 +47,7 @@ public class KadeBike : MonoBehaviour
 	void Update() 
 	{
 		// Facing follows moveDir, so a turn flips the sprite on the next frame.
-		Vector3 lookRotation = new Vector3(0, 0, -moveDir);
-		transform.rotation = Quaternion.LookRotation(lookRotation);
+		transform.rotation = Quaternion.LookRotation(new Vector3(0, 0, -moveDir));
 	}
 
 	void OnCollisionEnter2D(Collision2D col) 

@@ -179,8 +179,7 @@ public class ShopControl : MonoBehaviour
 			int totalEggs = PreviewLabs.PlayerPrefs.GetInt("Eggs", 0);
 			totalEggs += earnings;
 			PreviewLabs.PlayerPrefs.SetInt("Eggs", totalEggs);
-			string level2 = "Level2Unlocked";
-			PreviewLabs.PlayerPrefs.SetBool(level2, true);
+			PreviewLabs.PlayerPrefs.SetBool("Level2Unlocked", true);
 			PreviewLabs.PlayerPrefs.Flush();
 		}
 	}

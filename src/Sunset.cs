@@ -71,10 +71,9 @@ public class Sunset : MonoBehaviour {
 	}
 	
 	void ResumeTimer () {
-		float deltaTime = Time.time - startPause;
 		// Moves the start forward by the paused span so talking time does not count; paused at 30
 		// s elapsed for 10 s, it resumes at 30 s.
-		startTime += deltaTime;
+		startTime += Time.time - startPause;
 		paused = false;
 	}
 

@@ -35,7 +35,6 @@ public class TextHolder : MonoBehaviour {
 	[SerializeField] Transform textArrow;
 	float origTextPos;
 	bool showArrow, moveArrow;
-	static Dictionary<string, int> fe;
 
 	void OnEnable () { 
 		btYes.OnUp += AnswerYes;

@@ -24,8 +24,7 @@ public class levelPicker : MonoBehaviour
 		// unlocked.
 		if(!unlocked)
 		{
-			var key = "Level"+ level +"Unlocked";				
-			unlocked = level == 1 || PreviewLabs.PlayerPrefs.GetBool(key, false);
+			unlocked = level == 1 || PreviewLabs.PlayerPrefs.GetBool("Level"+ level +"Unlocked", false);
 			
 			if(level != 1)
 			{	
