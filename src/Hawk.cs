@@ -50,7 +50,7 @@ private float moveSpeed = 17.0f;
     private Vector3 _dir = Vector3.zero;
     [HideInInspector]
     public string facing = "right";
-    private int targetVelocity;
+    private int moveDir;
 
     public bool _active;
     public bool onScreen;
@@ -314,13 +314,13 @@ private float moveSpeed = 17.0f;
 
             float xVelocity = 0;
             var moveVector = Vector3.zero;
-            if (swooping) xVelocity = targetVelocity * swoopSpeed;
+            if (swooping) xVelocity = moveDir * swoopSpeed;
             else if (raising)
             {
-                xVelocity = targetVelocity * raiseSpeed;
+                xVelocity = moveDir * raiseSpeed;
             }
-            else if (!onScreen) xVelocity = targetVelocity * moveSpeed * 0.9f;
-            else xVelocity = targetVelocity * moveSpeed;
+            else if (!onScreen) xVelocity = moveDir * moveSpeed * 0.9f;
+            else xVelocity = moveDir * moveSpeed;
 
 
             //// Apply a force that attempts to reach our desired velocity.
@@ -367,7 +367,7 @@ private float moveSpeed = 17.0f;
 
     private void Turn()
     {
-        targetVelocity = -targetVelocity;
+        moveDir = -moveDir;
         // Blocks the follow logic for followPauseTime (1 s), so the wall turn is not undone on the
         // next step.
         lastFollowTime = Time.time + followPauseTime;
@@ -484,21 +484,21 @@ private float moveSpeed = 17.0f;
             {
                 lastFollowTime = Time.time + followPauseTime;
                 // Direction is re-sampled at most once per followPauseTime.
-                targetVelocity = Mathf.Clamp(xDistance, -1, 1);
+                moveDir = Mathf.Clamp(xDistance, -1, 1);
             }
         }
         else if (moveRight)
         {
-            targetVelocity = 1;
+            moveDir = 1;
         }
         else if (moveLeft)
         {
-            targetVelocity = -1;
+            moveDir = -1;
         }
 
-        // When targetVelocity is 0 neither case matches, so the previous facing and rotation are
+        // When moveDir is 0 neither case matches, so the previous facing and rotation are
         // kept.
-        switch (targetVelocity)
+        switch (moveDir)
         {
             case 1:
                 facing = "right";
