@@ -41,10 +41,10 @@ public class DigMarkers : MonoBehaviour
 
 		for(int i = 1; i < noOfMarkers; i++)
 		{
-			tk2dSprite temp = Instantiate(marker, startPoint.position + new Vector3(i*5, 2), Quaternion.identity) as tk2dSprite;
-			temp.name = "marker" + i;
-			temp.transform.parent = transform;
-			positions.Add(temp, temp.transform.position.x);
+			tk2dSprite newMarker = Instantiate(marker, startPoint.position + new Vector3(i*5, 2), Quaternion.identity) as tk2dSprite;
+			newMarker.name = "marker" + i;
+			newMarker.transform.parent = transform;
+			positions.Add(newMarker, newMarker.transform.position.x);
 		}
 	}
 

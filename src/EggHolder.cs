@@ -48,9 +48,9 @@ public class EggHolder : MonoBehaviour {
         {
             string name = "HitSprite-" + (i + 1);
 
-            GameObject type = Instantiate(Resources.Load(name), Vector3.zero, Quaternion.identity) as GameObject;
-            type.name = "HitSprite";
-            hitSprites[i] = type;
+            GameObject hitSprite = Instantiate(Resources.Load(name), Vector3.zero, Quaternion.identity) as GameObject;
+            hitSprite.name = "HitSprite";
+            hitSprites[i] = hitSprite;
         }
 
         // Pools without their flag stay null, and calling their Make method then throws.
@@ -60,10 +60,10 @@ public class EggHolder : MonoBehaviour {
 
             for (int i = 0; i < eggCache; i++)
             {
-                EggCode type = (Instantiate(Resources.Load("Egg"), Vector3.zero, Quaternion.identity) as GameObject).GetComponent<EggCode>();
+                EggCode egg = (Instantiate(Resources.Load("Egg"), Vector3.zero, Quaternion.identity) as GameObject).GetComponent<EggCode>();
 
-                type.name = "Egg";
-                eggs[i] = type;
+                egg.name = "Egg";
+                eggs[i] = egg;
             }
         }
 
@@ -74,9 +74,9 @@ public class EggHolder : MonoBehaviour {
 
             for (int i = 0; i < featherCache; i++)
             {
-                FeatherCode type = (Instantiate(Resources.Load("Feather"), Vector3.zero, Quaternion.identity) as GameObject).GetComponent<FeatherCode>();
+                FeatherCode feather = (Instantiate(Resources.Load("Feather"), Vector3.zero, Quaternion.identity) as GameObject).GetComponent<FeatherCode>();
 
-                feathers[i] = type;
+                feathers[i] = feather;
             }
 
         }
@@ -87,10 +87,10 @@ public class EggHolder : MonoBehaviour {
 
             for (int i = 0; i < bulletCache; i++)
             {
-                BulletCode type = (Instantiate(Resources.Load("Bullet"), Vector3.zero, Quaternion.identity) as GameObject).GetComponent<BulletCode>();
-                type.name = "Bullet";
+                BulletCode bullet = (Instantiate(Resources.Load("Bullet"), Vector3.zero, Quaternion.identity) as GameObject).GetComponent<BulletCode>();
+                bullet.name = "Bullet";
 
-                bullets[i] = type;
+                bullets[i] = bullet;
             }
         }
 
@@ -100,10 +100,10 @@ public class EggHolder : MonoBehaviour {
 
             for (int i = 0; i < crackerCache; i++)
             {
-                Firecracker type = (Instantiate(Resources.Load("Firecracker"), Vector3.zero, Quaternion.identity) as GameObject).GetComponent<Firecracker>();
-                type.name = "Firecracker";
+                Firecracker cracker = (Instantiate(Resources.Load("Firecracker"), Vector3.zero, Quaternion.identity) as GameObject).GetComponent<Firecracker>();
+                cracker.name = "Firecracker";
 
-                crackers[i] = type;
+                crackers[i] = cracker;
             }
         }
 
@@ -113,9 +113,9 @@ public class EggHolder : MonoBehaviour {
 
             for (int i = 0; i < 5; i++)
             {
-                BulletFragment type = (Instantiate(Resources.Load("BulletFragment"), Vector3.zero, Quaternion.identity) as GameObject).GetComponent<BulletFragment>();
+                BulletFragment fragment = (Instantiate(Resources.Load("BulletFragment"), Vector3.zero, Quaternion.identity) as GameObject).GetComponent<BulletFragment>();
 
-                bulletFragments[i] = type;
+                bulletFragments[i] = fragment;
             }
         }
 	}

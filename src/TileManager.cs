@@ -108,10 +108,10 @@ public class TileManager : MonoBehaviour {
 				}
 				// Objects go on the row just above ground, never on a slope or hole chunk.
 				if(xIndex > minWidth && xIndex < stopPoint && j == groundLevel + 1) {
-					Vector2 objectIndex = map.GetTilePosition((int)xIndex + i + 1, j);
+					Vector2 objectPos = map.GetTilePosition((int)xIndex + i + 1, j);
 					if(!makeHole && !makeSlope) {
-						SpawnObject(objectIndex, (int)xIndex + i);
-						MakeFence(objectIndex);
+						SpawnObject(objectPos, (int)xIndex + i);
+						MakeFence(objectPos);
 					}
 				}
 				if(j == groundLevel) {
@@ -337,8 +337,8 @@ public class TileManager : MonoBehaviour {
 				}
 			}
 
-			GameObject newTile = Instantiate(objectCache[nextObject], pos, Quaternion.identity) as GameObject;
-			newTile.transform.parent = _objects.transform;
+			GameObject newObject = Instantiate(objectCache[nextObject], pos, Quaternion.identity) as GameObject;
+			newObject.transform.parent = _objects.transform;
 			lastObject = nextObject;
 		}
 	}
@@ -353,16 +353,16 @@ public class TileManager : MonoBehaviour {
 				}
 			}
 
-			GameObject newTile = Instantiate(houseCache[nextHouse], pos, Quaternion.identity) as GameObject;
-			newTile.transform.parent = _houses.transform;
+			GameObject newHouse = Instantiate(houseCache[nextHouse], pos, Quaternion.identity) as GameObject;
+			newHouse.transform.parent = _houses.transform;
 			lastHouse = nextHouse;
 		}
 	}
 
 	private void MakeBush (Vector2 pos) {
 		if(Random.value > spawnChance) {
-			GameObject newTile = Instantiate(bushCache[Random.Range(0, bushCache.Length)], pos, Quaternion.identity) as GameObject;
-			newTile.transform.parent = _bushes.transform;
+			GameObject newBush = Instantiate(bushCache[Random.Range(0, bushCache.Length)], pos, Quaternion.identity) as GameObject;
+			newBush.transform.parent = _bushes.transform;
 		}
 	}
 
