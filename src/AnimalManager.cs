@@ -14,7 +14,7 @@ public class AnimalManager : MonoBehaviour {
     int length;
     int dist;
     int xPos;
-    int _x;
+    int step;
 
     // Use this for initialization
     void Start () {
@@ -42,12 +42,12 @@ public class AnimalManager : MonoBehaviour {
             if(i == 0){
                 // With dist 100, each step is 60 to 139 and the first is 60 to 109, since int
                 // Random.Range excludes its maximum. Clamping can stack several animals at maxX.
-                _x = Random.Range(dist-40, dist+10);
+                step = Random.Range(dist-40, dist+10);
             }else{
-                _x = Random.Range(dist-40, dist+40);
+                step = Random.Range(dist-40, dist+40);
             }
 
-            xPos += _x;
+            xPos += step;
 
             xPos = Mathf.Clamp(xPos, minX, maxX);
 
@@ -65,9 +65,9 @@ public class AnimalManager : MonoBehaviour {
     void SpawnChicken(){
         if(spawnChickens){
             for(int i = 0; i < animals.Length; i++){
-                _x = Random.Range(dist-40, dist+40);
+                step = Random.Range(dist-40, dist+40);
 
-                xPos += _x;
+                xPos += step;
 
                 xPos = Mathf.Clamp(xPos, minX, maxX);
 

@@ -75,23 +75,23 @@ using DG.Tweening;
 			if (paused) {
 				return;	
 			}
-			float tempX = target.position.x;
+			float targetX = target.position.x;
 			// Racing applies the offset regardless of facing. Clamped skips the offset entirely.
 			if (racing) {
-				tempX = target.position.x + xOffset;
+				targetX = target.position.x + xOffset;
 			}
 			else if (!clamped) {
 				if (useOffset) {
 					if (player.facing == "right") {
-						tempX += xOffset;
+						targetX += xOffset;
 					} else {
-						tempX -= xOffset;
+						targetX -= xOffset;
 					}
 				}
 			}
 			if (smooth) {
 				_y = Mathf.Clamp(thisTransform.position.y, minY, maxY);
-				_x = Mathf.Clamp (Mathf.SmoothDamp (thisTransform.position.x, tempX, ref velocity.x, smoothTime), minX, maxX);
+				_x = Mathf.Clamp (Mathf.SmoothDamp (thisTransform.position.x, targetX, ref velocity.x, smoothTime), minX, maxX);
 				// Above yLimit the camera follows the target's height. Otherwise it eases back to
 				// defaultY, which SetCamY triggers set.
 				if (target.position.y > yLimit && useOffset) {
@@ -100,7 +100,7 @@ using DG.Tweening;
 					_y = Mathf.Clamp(Mathf.SmoothDamp (thisTransform.position.y, defaultY, ref velocity.y, smoothTime), minY, maxY);
 				} 
 			} else {
-				_x = Mathf.Clamp (tempX, minX, maxX);
+				_x = Mathf.Clamp (targetX, minX, maxX);
 				_y = target.position.y;
 				if (!clampY && !racing) {
 					if (target.position.y > yLimit) {

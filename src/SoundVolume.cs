@@ -1,12 +1,12 @@
 using UnityEngine;
 using System.Collections;
 public class SoundVolume : MonoBehaviour {
-	private AudioSource clip;
+	private AudioSource source;
 	public bool fx, music;
 	bool isPlaying, fading, init, paused;
 
 	void Awake () {
-		clip = GetComponent<AudioSource> ();
+		source = GetComponent<AudioSource> ();
 
 		// If both flags are set, music wins.
 		if (music) {
@@ -17,7 +17,7 @@ public class SoundVolume : MonoBehaviour {
 		if (music) {
 			init = false;
 			// Music starts silent and fades in once the source first plays.
-			clip.volume = 0;
+			source.volume = 0;
 		}
 	}
 
@@ -28,7 +28,7 @@ public class SoundVolume : MonoBehaviour {
 	
 	void Update () {
 		// isPlaying is never cleared, so the fade runs only once per component.
-		if (music && clip.isPlaying && !isPlaying) {
+		if (music && source.isPlaying && !isPlaying) {
 			isPlaying = true;
 			fading = true;
 			StartCoroutine (FadeMusic ());
@@ -40,7 +40,7 @@ public class SoundVolume : MonoBehaviour {
 		float t = 0;
 		// Volume rises from 0 to musicVol over 2 seconds.
 		while (t < 1) {
-			clip.volume = Mathf.Lerp (0, Registry.Instance.musicVol, t);
+			source.volume = Mathf.Lerp (0, Registry.Instance.musicVol, t);
 			yield return null;
 			t += Time.deltaTime/2;
 		}
@@ -54,15 +54,15 @@ public class SoundVolume : MonoBehaviour {
 	void LateUpdate() {
 		if (music) {
 			if (init && !fading) {
-				clip.volume = Registry.Instance.musicVol;
+				source.volume = Registry.Instance.musicVol;
 			}
 		} else if (fx) {
 			if (init) {
 				if (!fading) {
-					clip.volume = Registry.Instance.FXVol;
+					source.volume = Registry.Instance.FXVol;
 				}
 			} else {
-				clip.volume = Registry.Instance.FXVol;	
+				source.volume = Registry.Instance.FXVol;	
 			}
 		}
 	}
@@ -72,7 +72,7 @@ public class SoundVolume : MonoBehaviour {
 			paused = true;
 			// Only effect sources are paused. Music keeps playing.
 			if (fx) {
-				clip.Pause();
+				source.Pause();
 			}
 		}
 	}
@@ -81,7 +81,7 @@ public class SoundVolume : MonoBehaviour {
 		if (paused) {
 			paused = false;
 			if (fx) {
-				clip.UnPause();
+				source.UnPause();
 			}
 		}
 	}

@@ -66,19 +66,19 @@ public class Trajectory : MonoBehaviour
 				if(!dots[i].gameObject.activeSelf)
 					dots[i].gameObject.SetActive (true);
 
-				float segVelocityMagnitude;
+				float stepScale;
 				// The step scale is velAdjust / |v|, 3.4 for a joystick magnitude of 1; zero input
 				// gives 0, which avoids the divide and stacks every dot on pos[0].
 				if(segVelocity.sqrMagnitude != 0)
-					segVelocityMagnitude = velAdjust / segVelocity.magnitude;
+					stepScale = velAdjust / segVelocity.magnitude;
 				else
-					segVelocityMagnitude = 0;
+					stepScale = 0;
 				
 				// Each step adds a downward segAdjust, scaled by the same factor, and this bends
 				// the arc.
-				segVelocity += (new Vector3 (0, segAdjust) * segVelocityMagnitude);
+				segVelocity += (new Vector3 (0, segAdjust) * stepScale);
 				if(i > 0) {
-					pos[i] = pos [i-1] + segVelocity * segVelocityMagnitude;
+					pos[i] = pos [i-1] + segVelocity * stepScale;
 				}
 				// Positions snap to 0.1 units and clamp to -3..1500 on both axes, with z fixed at
 				// 0.05.
